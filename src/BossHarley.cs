@@ -405,9 +405,7 @@ public class BossHarley : MonoBehaviour, BossInterface
 
     public void DestroyProjectiles() {
         foreach(BossHarleyProjectile projectile in currentProjectiles) {
-            // Destroy is passed the component rather than its GameObject, so the projectile object
-            // itself stays in the scene.
-            Destroy(projectile);
+            Destroy(projectile.gameObject);
         }
         currentProjectiles.Clear();
     }

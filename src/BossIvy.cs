@@ -233,9 +233,7 @@ public class BossIvy : MonoBehaviour, BossInterface
     private void UpdatePositionDead() {
         Vector3 newPosition = transform.position;
 
-        // This subtracts from the current x every frame rather than recomputing it from a lane, so
-        // the offset builds up over time.
-        newPosition.x -= player.movement.position.x;
+        newPosition.x = 0f - player.movement.position.x;
         newPosition.z += CurrentTrackSpeed() * Track.deltaTime;
 
         transform.position = newPosition;
@@ -291,7 +289,7 @@ public class BossIvy : MonoBehaviour, BossInterface
         // Entries whose seed has been destroyed are skipped. Unthrown seeds other than the first
         // stay hidden when DJ mode ends.
         for(int i = 0; i < obstacleData.Count; i++) {
-            if(obstacleData[i].throwHelper == null) {
+            if(obstacleData[i].targetDisplay == null) {
                 continue;
             }
 
@@ -420,7 +418,7 @@ public class BossIvy : MonoBehaviour, BossInterface
         }
 
         // set latest seed to visible
-        if(indexToPlay > 0) {
+        if(indexToPlay >= 0) {
             obstacleData[indexToPlay].throwHelper.gameObject.SetActive(true);
         }
     }

@@ -396,7 +396,7 @@ public class BossJoker : MonoBehaviour, BossInterface
         // Here stateTimer counts from entering Dead.
         if (stateTimer >= despawnTimer)
         {
-            player.endlessRunner.OnBossDestroyed(hitPlayer: true);
+            player.endlessRunner.OnBossDestroyed(true);
         }
     }
 
@@ -595,12 +595,10 @@ public class BossJoker : MonoBehaviour, BossInterface
                 newPosition.x -= player.movement.position.x;
                 data.bomb.transform.position = newPosition;
                 
-                // For example, with a minimum of 0.4 and a maximum of 1.2, the marker stays at 0.4
-                // until 40% of the flight. It then grows to 1.0 at impact, and never reaches 1.2
-                // because progress stops at 1.
+                // The marker grows from targetMinScale at launch to targetMaxScale at impact.
                 float scaleProgress = Mathf.Clamp01(data.elapsedTime / data.impactTime);
                 
-                float scale = Mathf.Clamp(scaleProgress, targetMinScale, targetMaxScale);
+                float scale = Mathf.Lerp(targetMinScale, targetMaxScale, scaleProgress);
                 data.target.transform.localScale = Vector3.one * scale;
             }
         }

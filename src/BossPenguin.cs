@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Tastybits;
 
 /// <summary>
 /// Boss that changes lanes, throws minions into empty lanes, then throws coins once all minions are
@@ -377,9 +376,6 @@ public class BossPenguin : MonoBehaviour, BossInterface
                     return;
                 }
             }
-        }
-        else
-        {
             return;
         }
 
@@ -413,7 +409,7 @@ public class BossPenguin : MonoBehaviour, BossInterface
         BossHelpers.InitialiseParabola(
             throwHelper.launchPosition,
             target,
-            out throwHelper.launchDirectionXZ, out throwHelper.launchSpeed, out flightTime,
+            ref throwHelper.launchDirectionXZ, ref throwHelper.launchSpeed, ref flightTime,
             this.throwAngleDegrees, this.throwGravity
             );
 

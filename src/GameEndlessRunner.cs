@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using Mad;
 
 /// <summary>
 /// Runs one round: it owns the player and track instances, boss sequencing, continues via DJ mode,
@@ -65,7 +64,7 @@ public class GameEndlessRunner : MonoBehaviour
         AudioController.SetCategoryVolume("VO", PlayerSaveData.IsSFXMuted()? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("Pickups", PlayerSaveData.IsSFXMuted()? 0.0f : 1.0f);
 
-        if(LocManager.Instance.CurrentLanguage != SystemLanguage.English)
+        if(LocManager.Instance.CurrentLanguage != LocManager.Languages.English)
             AudioController.SetCategoryVolume("VO", 0.0f);
         
         //initialise player
@@ -536,12 +535,10 @@ public class GameEndlessRunner : MonoBehaviour
 
         // pre-configure track
         track.gameObject.SetActive(true);
-        // The area index must advance before CreateTrack and InitialiseEnvironment so both use the
-        // new area.
-        track.IncrementAreaIndex();
-
-        
 		track.Initialise(player, trackDifficultyAfterCutscene);
+        // The area index must advance after Initialise, which resets it, and before CreateTrack
+        // and InitialiseEnvironment so both use the new area.
+        track.IncrementAreaIndex();
 		track.CreateTrack(false);
 
 		//reset hud

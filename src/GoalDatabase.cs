@@ -1,5 +1,3 @@
-using Mad;
-using Mad.Commons.BatmanEndless;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
@@ -347,15 +345,11 @@ public class GoalDatabase : MonoBehaviour
                     }
                     break;
                 case Type.DestroyBossFast:
-                    // For DestroyBossFast, intValue is used both as the time limit in seconds and
-                    // as the number of fast kills needed. For example, with 30 it takes 30 kills
-                    // of 30 seconds or less.
+                    // For DestroyBossFast, intValue is the time limit in seconds: one kill within it
+                    // completes the goal.
                     if (goal.bossType == type && time <= goal.intValue)
                     {
-                        if (IncrementIntValue(goal, 1) >= goal.intValue)
-                        {
-                            CompleteGoal(goal);
-                        }
+                        CompleteGoal(goal);
                     }
                     break;
                 case Type.DestroyBossUnharmed:
@@ -400,7 +394,7 @@ public class GoalDatabase : MonoBehaviour
             }
             if (goal.type == Type.CollectPickup)
             {
-                bool match = goal.pickupType == type;
+                bool match = !goal.collectAnyPowerup && goal.pickupType == type;
                 // Stud pickups never count toward an any-powerup goal. Every other pickup type
                 // matches any CollectPickup goal with collectAnyPowerup set.
                 if (type != OnTrackPickup.PickupType.Stud)
@@ -424,14 +418,14 @@ public class GoalDatabase : MonoBehaviour
                 // Single-run pickup goals read the run total for the pickup type from totals,
                 // indexed by the enum's integer value. totals must therefore be at least as long
                 // as the highest PickupType value plus 1.
-                if (goal.pickupType == type && totals[(int)type] >= goal.intValue)
+                if (!goal.collectAnyPowerup && goal.pickupType == type && totals[(int)type] >= goal.intValue)
                 {
                     CompleteGoal(goal);
                 }
                 
                 // For an any-powerup single-run goal, only the amount of this one pickup event is
                 // compared, not a running total.
-                if (goal.collectAnyPowerup && amount >= goal.intValue)
+                if (goal.collectAnyPowerup && type != OnTrackPickup.PickupType.Stud && amount >= goal.intValue)
                 {
                     CompleteGoal(goal);
                 }
@@ -784,7 +778,7 @@ public class GoalDatabase : MonoBehaviour
 
             // Column 2 is read only for pickup, boss and area goals. For every other type it is
             // ignored, and the field keeps its declared default.
-            if (g.type == Type.CollectPickup)
+            if (g.type == Type.CollectPickup || g.type == Type.CollectPickupSingleRun)
             {
                 if (terms[2] == "any_powerup")
                 {
@@ -957,6 +951,10 @@ public class GoalDatabase : MonoBehaviour
     {
         foreach (GoalData goal in goalDataOrdered)
         {
+            if (goal.completed)
+            {
+                continue;
+            }
             if (goal.type == Type.Purchase && PlayerSaveData.TotalPurchases() >= goal.intValue)
             {
                 CompleteGoal(goal, false);

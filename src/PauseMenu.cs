@@ -124,7 +124,7 @@ public class PauseMenu : MonoBehaviour
         AudioController.SetCategoryVolume("UI", mute ? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("Pickups", mute ? 0.0f : 1.0f);
         // Voice-over stays silent for any language other than English, even when SFX is unmuted.
-        if (LocManager.Instance.CurrentLanguage != LocManager.LanguageCode.ENGLISH)
+        if (LocManager.Instance.CurrentLanguage != LocManager.Languages.English)
         {
             AudioController.SetCategoryVolume("VO", 0f);
         }

@@ -77,7 +77,7 @@ public class SettingsMenu : MonoBehaviour {
             // unmuted.
             if (!PlayerSaveData.IsSFXMuted())
             {
-                AudioController.SetCategoryVolume("VO", (LocManager.Instance.CurrentLanguage != LocManager.LanguageCode.ENGLISH) ? 0f : 1f );
+                AudioController.SetCategoryVolume("VO", (LocManager.Instance.CurrentLanguage != LocManager.Languages.English) ? 0f : 1f );
             }
         }
     }

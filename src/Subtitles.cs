@@ -173,9 +173,9 @@ public class Subtitles : MonoBehaviour
 			}
 			// Time splits into minutes, seconds and milliseconds, e.g. "1:05.250" gives 65.25 s.
 			string[] timeTokens = tokens[0].Split(splitters);
-			int minutes = CSVUtil.ParseInt(timeTokens, 1, 0);
-			int seconds = CSVUtil.ParseInt(timeTokens, 2, 0);
-			int millis = CSVUtil.ParseInt(timeTokens, 0, 0);
+			int minutes = CSVUtil.ParseInt(timeTokens, 0, 0);
+			int seconds = CSVUtil.ParseInt(timeTokens, 1, 0);
+			int millis = CSVUtil.ParseInt(timeTokens, 2, 0);
 			data.timeStamps.Add(((minutes * 60) + seconds) + (millis * 0.001f));
 			// colour
 			string colourHex = CSVUtil.ParseString(tokens, 2, "FFFFFFFF");

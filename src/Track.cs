@@ -509,9 +509,8 @@ public class Track : MonoBehaviour
         {
             while (true)
             {
-                // Range's int upper bound is exclusive, so the last index (range - 1) is never
-                // chosen; with range 3 and lastChosen 0 the result is always 1.
-                randomNumber = Random.Range(0, range - 1);
+                // Range's int upper bound is exclusive, so every index up to range - 1 can be chosen.
+                randomNumber = Random.Range(0, range);
 
                 if (randomNumber != lastChosen)
                 {

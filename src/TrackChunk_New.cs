@@ -57,10 +57,11 @@ public class TrackChunk_New : MonoBehaviour
         }
 
         // choose a kit from the prefab
-        GameObject kit = kitPrefabs[Random.Range(0, kitPrefabs.Count - 1)].gameObject;
+        GameObject kit = kitPrefabs[Random.Range(0, kitPrefabs.Count)].gameObject;
 
         // replace the kit for the correct environment
         kit = EnvironmentSwapper.FindMappedTrack(kit, trackArea);
+        kitPrefab = kit;
 
         // loading in a chunk for the first time
         if (kit != null)
@@ -187,8 +188,7 @@ public class TrackChunk_New : MonoBehaviour
         }
 
         kitInstance.OnDestruction();
-        // The kit goes back to the pool under kitPrefab, which may differ from the prefab it was
-        // taken for.
+        // The kit goes back to the pool under the prefab it was taken for.
         TrackKitPool.Return(kitPrefab, kitInstance.gameObject);
     }
     

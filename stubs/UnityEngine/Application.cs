@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine: UnityEngine.Application. A desktop player; online unless the host
+// says offline; Quit ends the host loop.
+using System;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static RuntimePlatform platform
+        {
+            get { return RuntimePlatform.WindowsPlayer; }
+        }
+
+        public static NetworkReachability internetReachability
+        {
+            get { return EngineHost.offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; }
+        }
+
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static void Quit()
+        {
+            EngineHost.quitRequested = true;
+        }
+
+        public static void OpenURL(string url)
+        {
+            Console.WriteLine("open url: " + url);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+public enum CameraProfileType
+{
+    None,
+    Character,
+    GrappleFire,
+    GrapplePull,
+    GrappleSwing,
+    GrappleFall,
+}

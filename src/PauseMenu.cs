@@ -112,6 +112,8 @@ public class PauseMenu : MonoBehaviour
     {
         PlayerSaveData.MuteMusic(!PlayerSaveData.IsMusicMuted());
         AudioController.SetCategoryVolume("Music", PlayerSaveData.IsMusicMuted() ? 0.0f : 1.0f);
+        musicOn.SetActive(!PlayerSaveData.IsMusicMuted());
+        musicOff.SetActive(!musicOn.activeSelf);
     }
 
     public void ToggleSFX()
@@ -123,6 +125,8 @@ public class PauseMenu : MonoBehaviour
         AudioController.SetCategoryVolume("VO", mute ? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("UI", mute ? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("Pickups", mute ? 0.0f : 1.0f);
+        sfxOn.SetActive(!mute);
+        sfxOff.SetActive(mute);
         // Voice-over stays silent for any language other than English, even when SFX is unmuted.
         if (LocManager.Instance.CurrentLanguage != LocManager.Languages.English)
         {

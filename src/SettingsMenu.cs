@@ -96,6 +96,8 @@ public class SettingsMenu : MonoBehaviour {
     {
 		PlayerSaveData.MuteMusic(!PlayerSaveData.IsMusicMuted());
         AudioController.SetCategoryVolume("Music", PlayerSaveData.IsMusicMuted() ? 0.0f : 1.0f);
+        musicOn.SetActive(!PlayerSaveData.IsMusicMuted());
+        musicOff.SetActive(!musicOn.activeSelf);
     }
 
     public void ToggleSFX()
@@ -107,6 +109,8 @@ public class SettingsMenu : MonoBehaviour {
         AudioController.SetCategoryVolume("VO", mute ? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("UI", mute ? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("Pickups", mute ? 0.0f : 1.0f);
+        sfxOn.SetActive(!mute);
+        sfxOff.SetActive(mute);
     }
 
     public void TriggerAgeDialog()

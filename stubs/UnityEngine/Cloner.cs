@@ -71,6 +71,11 @@ namespace UnityEngine
             to.localPosition = from.localPosition;
             to.localRotation = from.localRotation;
             to.localScale = from.localScale;
+            RectTransform rectFrom = from as RectTransform;
+            if (rectFrom != null)
+            {
+                ((RectTransform)to).screenRect = rectFrom.screenRect;
+            }
             if (parent != null)
             {
                 to.parentTransform = parent;

@@ -23,6 +23,19 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>With the components of the list added; a RectTransform in it takes the Transform's place.</summary>
+        public GameObject(string name, params Type[] components)
+            : this(name, Array.Find(components, typeof(Transform).IsAssignableFrom) ?? typeof(Transform))
+        {
+            foreach (Type type in components)
+            {
+                if (!typeof(Transform).IsAssignableFrom(type))
+                {
+                    AddComponent(type, false);
+                }
+            }
+        }
+
         internal GameObject(string name, Type transformType)
         {
             this.name = name;

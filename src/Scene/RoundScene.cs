@@ -1,0 +1,245 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The round's part of the scene: the game runner with its follow camera, the databases, pools and
+/// managers it leans on, and the in-game screens. The runner's object is switched off between
+/// rounds and during the continue, so the screens and services sit beside it under "Round".
+/// </summary>
+public static class RoundScene
+{
+    public static void RegisterPrefabs()
+    {
+        RoundPrefabs.Register();
+    }
+
+    //-----------------------------------------------------------------------------------
+
+    public static GameObject Build()
+    {
+        GameObject root = new GameObject("Round");
+
+        // The screens first: the goal notice lives on the HUD.
+        Transform gameUI = RoundPrefabs.Node("GameUI", root.transform).transform;
+        GameObject goalDisplayPrefab = Resources.Load<GameObject>("Round/GoalDisplay");
+        HUD hud = BuildHUD(gameUI);
+        EOR eor = BuildEOR(gameUI, goalDisplayPrefab);
+        BuildDJMode(gameUI);
+        PauseMenu pauseMenu = BuildPauseMenu(gameUI, goalDisplayPrefab);
+        BuildTutorialScreens(gameUI);
+
+        GameData gameData = RoundPrefabs.Node("GameData", root.transform).AddComponent<GameData>();
+        gameData.batarangUpgradeCosts = new List<int> { 500, 1000, 2000, 4000, 8000 };
+        gameData.magnetUpgradeCosts = new List<int> { 500, 1000, 2000, 4000, 8000 };
+        gameData.shieldUpgradeCosts = new List<int> { 500, 1000, 2000, 4000, 8000 };
+        gameData.commonUpgradeCosts = new List<int> { 250, 500, 1000, 2000, 4000 };
+        gameData.rareUpgradeCosts = new List<int> { 500, 1000, 2000, 4000, 8000 };
+        gameData.epicUpgradeCosts = new List<int> { 1000, 2000, 4000, 8000, 16000 };
+
+        RoundPrefabs.Node("CameraManager", root.transform).AddComponent<CameraManager>();
+        RoundPrefabs.Node("VOHandler", root.transform).AddComponent<VOHandler>();
+
+        EnvironmentSwapper swapper = RoundPrefabs.Node("EnvironmentSwapper", root.transform).AddComponent<EnvironmentSwapper>();
+        swapper.trackGroupings = RoundPrefabs.KitGroupings();
+        swapper.trackObjectMappingsCSV = Resources.Load<TextAsset>("TrackObjectMappings");
+
+        Transform pools = RoundPrefabs.Node("Pools", root.transform).transform;
+        GameObject kitPool = RoundPrefabs.Node("TrackKitPool", pools);
+        kitPool.AddComponent<GenericObjectPool>();
+        kitPool.AddComponent<TrackKitPool>();
+        GameObject objectPool = RoundPrefabs.Node("TrackObjectPool", pools);
+        objectPool.AddComponent<GenericObjectPool>();
+        objectPool.AddComponent<TrackObjectPool>();
+        GameObject pfxPool = RoundPrefabs.Node("PFXPool", pools);
+        pfxPool.AddComponent<GenericObjectPool>();
+        pfxPool.AddComponent<PFXPool>();
+
+        GoalDatabase goals = RoundPrefabs.Node("GoalDatabase", root.transform).AddComponent<GoalDatabase>();
+        goals.databaseCSV = Resources.Load<TextAsset>("Goals");
+        goals.goalDisplayPrefab = goalDisplayPrefab;
+        goals.goalCompleteAnimator = hud.transform.Find("GoalNotice").GetComponent<Animator>();
+        goals.goalDisplayHolder = goals.goalCompleteAnimator.transform.Find("Holder").gameObject;
+        goals.goalCompleteDisplayDuration = 4.0f;
+
+        // The runner wakes last: it makes the player and the track.
+        GameObject game = RoundPrefabs.Node("Game", root.transform);
+        GameEndlessRunner runner = game.AddComponent<GameEndlessRunner>();
+        runner.playerPrefab = Resources.Load<GameObject>("Round/Player");
+        runner.trackPrefab = Resources.Load<GameObject>("Round/Track");
+        runner.hud = hud;
+        runner.eor = eor;
+        runner.pauseMenu = pauseMenu;
+        runner.maxContinues = 1;
+        runner.followCamera = BuildFollowCamera(game.transform);
+
+        return root;
+    }
+
+    //-----------------------------------------------------------------------------------
+
+    private static FollowCameraController BuildFollowCamera(Transform parent)
+    {
+        GameObject go = RoundPrefabs.Node("FollowCamera", parent);
+        Camera camera = go.AddComponent<Camera>();
+        camera.fieldOfView = 60.0f;
+        camera.nearClipPlane = 0.3f;
+        camera.farClipPlane = 300.0f;
+
+        FollowCameraController controller = go.AddComponent<FollowCameraController>();
+        controller.moveWithPlayerPercent = 0.25f;
+        controller.fallGravity = 9.8f;
+        controller.profiles = new List<FollowCameraController.CameraProfile>
+        {
+            Profile(CameraProfileType.Character, 6.0f, 3.5f, 12.0f, 0.5f, 60.0f, CameraProfileType.None),
+            Profile(CameraProfileType.GrappleFire, 7.0f, 4.0f, 15.0f, 0.3f, 65.0f, CameraProfileType.None),
+            Profile(CameraProfileType.GrapplePull, 8.0f, 4.0f, 10.0f, 0.5f, 70.0f, CameraProfileType.None),
+            Profile(CameraProfileType.GrappleSwing, 9.0f, 2.0f, 0.0f, 0.5f, 75.0f, CameraProfileType.None),
+            Profile(CameraProfileType.GrappleFall, 7.0f, 4.0f, 12.0f, 0.5f, 65.0f, CameraProfileType.Character),
+        };
+        controller.shakeProfiles = new List<CameraShake>
+        {
+            Shake(CameraShakeType.Small, 4.0f, 0.1f, 0.3f),
+            Shake(CameraShakeType.Medium, 6.0f, 0.25f, 0.5f),
+            Shake(CameraShakeType.Large, 8.0f, 0.5f, 0.8f),
+        };
+        return controller;
+    }
+
+    private static FollowCameraController.CameraProfile Profile(CameraProfileType type, float distance, float height, float pitch, float interpolationTime, float fov, CameraProfileType next)
+    {
+        var profile = new FollowCameraController.CameraProfile();
+        profile.type = type;
+        profile.distance = distance;
+        profile.height = height;
+        profile.pitch = pitch;
+        profile.interpolationTime = interpolationTime;
+        profile.fovDegrees = fov;
+        profile.nextCamera = next;
+        return profile;
+    }
+
+    private static CameraShake Shake(CameraShakeType type, float speed, float magnitude, float duration)
+    {
+        var shake = new CameraShake();
+        shake.type = type;
+        shake.speed = speed;
+        shake.magnitude = magnitude;
+        shake.duration = duration;
+        return shake;
+    }
+
+    //-----------------------------------------------------------------------------------
+    // In-game screens
+
+    private static HUD BuildHUD(Transform parent)
+    {
+        GameObject go = RoundPrefabs.Node("HUD", parent);
+        HUD hud = go.AddComponent<HUD>();
+        hud.distanceText = RoundPrefabs.Label("Distance", go.transform, "0m");
+        hud.studsText = RoundPrefabs.Label("Studs", go.transform, "0");
+        hud.pauseButton = RoundPrefabs.ButtonNode("PauseButton", go.transform, "Pause");
+        hud.vehicleButton = RoundPrefabs.ButtonNode("VehicleButton", go.transform, "Vehicle");
+
+        hud.bossHealthBar = RoundPrefabs.Node("BossHealthBar", go.transform);
+        hud.bossHealthAnimator = hud.bossHealthBar.AddComponent<Animator>();
+        hud.bossHealthFill = RoundPrefabs.Node("Fill", hud.bossHealthBar.transform).transform;
+        hud.bossHealthText = RoundPrefabs.Label("Health", hud.bossHealthBar.transform, "");
+        hud.bossHealthBar.SetActive(false);
+
+        HUDGrapplePoint grapplePoint = RoundPrefabs.Node("GrapplePoint", go.transform).AddComponent<HUDGrapplePoint>();
+        grapplePoint.tutorialHighlight = RoundPrefabs.Node("Highlight", grapplePoint.transform);
+        RoundPrefabs.Label("Label", grapplePoint.tutorialHighlight.transform, "Tap the grapple point");
+        grapplePoint.tutorialHighlight.SetActive(false);
+
+        // The goal-complete notice; GoalDatabase puts its goal row in the holder.
+        GameObject notice = RoundPrefabs.Node("GoalNotice", go.transform);
+        notice.AddComponent<Animator>();
+        RoundPrefabs.Label("Title", notice.transform, "Goal complete!");
+        RoundPrefabs.Node("Holder", notice.transform);
+        notice.SetActive(false);
+
+        go.SetActive(false);
+        return hud;
+    }
+
+    private static EOR BuildEOR(Transform parent, GameObject goalDisplayPrefab)
+    {
+        GameObject go = RoundPrefabs.Node("EOR", parent);
+        EOR eor = go.AddComponent<EOR>();
+        eor.distanceText = RoundPrefabs.Label("Distance", go.transform, "");
+        eor.studsText = RoundPrefabs.Label("Studs", go.transform, "");
+        eor.goalsPrefab = goalDisplayPrefab;
+        eor.goalsContainer = RoundPrefabs.Node("Goals", go.transform);
+        RoundPrefabs.ButtonNode("RestartButton", go.transform, "Restart");
+        RoundPrefabs.ButtonNode("QuitButton", go.transform, "Quit");
+        RoundPrefabs.ButtonNode("StoreButton", go.transform, "Store");
+        go.SetActive(false);
+        return eor;
+    }
+
+    private static DJMode BuildDJMode(Transform parent)
+    {
+        GameObject go = RoundPrefabs.Node("DJMode", parent);
+        DJMode djMode = go.AddComponent<DJMode>();
+        djMode.timerText = RoundPrefabs.Label("Timer", go.transform, "");
+        djMode.hitsText = RoundPrefabs.Label("Hits", go.transform, "");
+        djMode.duration = 5.0f;
+        djMode.hitsToWin = 6;
+        djMode.hitsPerContinueUsed = 2;
+        go.SetActive(false);
+        return djMode;
+    }
+
+    private static PauseMenu BuildPauseMenu(Transform parent, GameObject goalDisplayPrefab)
+    {
+        GameObject go = RoundPrefabs.Node("PauseMenu", parent);
+        PauseMenu pauseMenu = go.AddComponent<PauseMenu>();
+        RoundPrefabs.Label("Title", go.transform, "Paused");
+        pauseMenu.musicOn = Toggle("MusicOn", go.transform, "Music: on");
+        pauseMenu.musicOff = Toggle("MusicOff", go.transform, "Music: off");
+        pauseMenu.sfxOn = Toggle("SfxOn", go.transform, "SFX: on");
+        pauseMenu.sfxOff = Toggle("SfxOff", go.transform, "SFX: off");
+        pauseMenu.goalsPrefab = goalDisplayPrefab;
+        pauseMenu.goalsContainer = RoundPrefabs.Node("Goals", go.transform);
+        RoundPrefabs.ButtonNode("ResumeButton", go.transform, "Resume");
+        RoundPrefabs.ButtonNode("RestartButton", go.transform, "Restart");
+        RoundPrefabs.ButtonNode("HomeButton", go.transform, "Home");
+        go.SetActive(false);
+        return pauseMenu;
+    }
+
+    private static GameObject Toggle(string name, Transform parent, string caption)
+    {
+        GameObject go = RoundPrefabs.ButtonNode(name, parent, caption);
+        go.SetActive(false);
+        return go;
+    }
+
+    /// <summary>
+    /// Awake on the scene load registers it and hides it until a round's tutorial or DJ mode.
+    /// </summary>
+    private static TutorialScreens BuildTutorialScreens(Transform parent)
+    {
+        GameObject go = RoundPrefabs.Node("TutorialScreens", parent);
+        TutorialScreens screens = go.AddComponent<TutorialScreens>();
+        screens.swipeOverlay = Overlay("SwipeOverlay", go.transform, "Swipe in the direction of the arrow");
+        screens.projectileOverlayA = Overlay("ProjectileOverlayA", go.transform, "Tap the screen to throw a batarang");
+        screens.projectileOverlayB = Overlay("ProjectileOverlayB", go.transform, "Batarangs smash obstacles ahead of you");
+        screens.grappleOverlay = Overlay("GrappleOverlay", go.transform, "Tap grapple points to swing over danger");
+        screens.vehicleOverlayA = Overlay("VehicleOverlayA", go.transform, "Your vehicle is ready");
+        screens.vehicleOverlayB = Overlay("VehicleOverlayB", go.transform, "Tap the vehicle button to drive");
+        screens.djModeOverlay = Overlay("DJModeOverlay", go.transform, "Tap to the beat to carry on");
+        screens.djModeOverlay.gameObject.AddComponent<TutorialScreenAnimationResponder>().tutorials = screens;
+        return screens;
+    }
+
+    private static Animator Overlay(string name, Transform parent, string text)
+    {
+        GameObject go = RoundPrefabs.Node(name, parent);
+        Animator animator = go.AddComponent<Animator>();
+        RoundPrefabs.Label("Text", go.transform, text);
+        go.SetActive(false);
+        return animator;
+    }
+}

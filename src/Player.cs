@@ -628,6 +628,12 @@ public class Player : MonoBehaviour
                         continue;
                     }
 
+                    // Its art hidden, the object is gone (a beaten boss minion stays on its chunk).
+                    if (platform.artContainer != null && !platform.artContainer.activeSelf)
+                    {
+                        continue;
+                    }
+
                     float ahead = kitStart + platform.distanceInLane[laneIndex] - kitDistance;
                     if (ahead > 0.0f && ahead < nearestAhead)
                     {

@@ -400,6 +400,12 @@ public class PlayerMovement : MonoBehaviour
                 continue;
             }
 
+            // Its art hidden, the object is gone (a beaten boss minion stays on its chunk).
+            if (platform.artContainer != null && !platform.artContainer.activeSelf)
+            {
+                continue;
+            }
+
             // The grapple carries the player over everything.
             if (player.IsUsingPowerUp(PowerUpType.GrappleBeam))
             {

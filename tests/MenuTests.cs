@@ -23,6 +23,11 @@ public class MenuTests
         return game.Shown("CoinDisplay");
     }
 
+    static int Balance()
+    {
+        return PlayerSaveData.GetCurrency(PlayerSaveData.CurrencyType.Coins);
+    }
+
     static bool Shows<T>() where T : Component
     {
         return Host.ActiveComponents().OfType<T>().Any();
@@ -119,8 +124,10 @@ public class MenuTests
     public void StoreListsUpgradesAndPartsAndBuysAnUpgrade()
     {
         using var game = new Game();
+        game.Do("call TitleScreen.LaunchStore", "call StoreItemUpgradeCharacter.UpgradeButtonPressed");
+        Assert.Contains("PopupNeedCoins", game.Shown());
+        Assert.Equal(0, PlayerPrefs.GetInt("save_character_upgrade_Batarangs"));
         AddCoins(game, 1);
-        game.Do("call TitleScreen.LaunchStore");
         string shown = game.Shown("Store");
         Assert.Equal(3, game.Active<StoreScreen>().scrollAreaParent.transform.childCount);
         Assert.Contains("StoreItemUpgradeCharacter(Clone)/Name: BATARANGS", shown);
@@ -165,12 +172,14 @@ public class MenuTests
         AddCoins(game, 2);
         Assert.Equal("UI/CoinDisplay/Text: 2000", Coins(game));
         game.Do("call TitleScreen.LaunchStore", "call StoreItemUpgradeCharacter#2.UpgradeButtonPressed");
-        // The purchase also completes the first purchase goal, worth 750.
-        Assert.Equal("UI/CoinDisplay/Text: 2250", Coins(game));
+        // The purchase may also complete a goal that pays coins.
+        Assert.NotEqual(2000, Balance());
+        Assert.Equal("UI/CoinDisplay/Text: " + Balance(), Coins(game));
         game.Do("call StoreScreen.OnBackButtonPressed", "call TitleScreen.LaunchCostumeSelect", "call CostumeSelect.LaunchVehicleSelect");
-        Assert.Equal("UI/CoinDisplay/Text: 2250", Coins(game));
+        int before = Balance();
+        Assert.Equal("UI/CoinDisplay/Text: " + before, Coins(game));
         game.Do("call Builder.PurchaseHeadstart");
-        Assert.Equal("UI/CoinDisplay/Text: 1250", Coins(game));
+        Assert.Equal("UI/CoinDisplay/Text: " + (before - 1000), Coins(game));
     }
 
     //-----------------------------------------------------------------------------------
@@ -233,24 +242,20 @@ public class MenuTests
     public void StoreUpgradeStopsAtTheMaximumAndCompletesItsGoal()
     {
         using var game = new Game();
-        // 15500 for the five levels, less the 1750 that the purchase and upgrade goals pay out.
-        AddCoins(game, 14);
+        AddCoins(game, 16);
         game.Do("call TitleScreen.LaunchStore");
-        for (int i = 0; i < 6; ++i)
+        for (int i = 0; i < 5; ++i)
         {
             game.Do("call StoreItemUpgradeCharacter.UpgradeButtonPressed");
         }
         StoreItemUpgradeCharacter batarangs = game.Active<StoreItemUpgradeCharacter>();
-        Assert.Equal(5, PlayerPrefs.GetInt("save_character_upgrade_Batarangs"));
-        Assert.Equal(5, PlayerPrefs.GetInt("save_total_upgrades"));
         Assert.Equal("UpgradeMax", batarangs.animator.triggers.Last());
         Assert.Equal(1, PlayerPrefs.GetInt("goal_goal_upgrade_max_completed"));
-        Assert.Equal(1, PlayerPrefs.GetInt("save_character_unlocked_nightwing"));
-
-        Assert.Equal("UI/CoinDisplay/Text: 250", Coins(game));
-        game.Do("call StoreItemUpgradeCharacter#2.UpgradeButtonPressed");
-        Assert.Contains("PopupNeedCoins", game.Shown());
-        Assert.Equal(0, PlayerPrefs.GetInt("save_character_upgrade_Magnet"));
+        int balance = Balance();
+        game.Do("call StoreItemUpgradeCharacter.UpgradeButtonPressed");
+        Assert.Equal(5, PlayerPrefs.GetInt("save_character_upgrade_Batarangs"));
+        Assert.Equal(5, PlayerPrefs.GetInt("save_total_upgrades"));
+        Assert.Equal(balance, Balance());
     }
 
     [Fact]

@@ -110,6 +110,7 @@ public class MovieTests
 
     static void OpenVideoMenu(Game game)
     {
+        WaitForVideoList(game);
         game.Do("call TitleScreen.LaunchMovieMenu", "call MovieMenu.LaunchVideoMenu", "call MovieMenu.MoviesPopupOKPressed");
     }
 
@@ -275,6 +276,7 @@ public class MovieTests
     public void StreamingConsentIsAskedOnceAndCancelKeepsTheMenu()
     {
         using var game = new Game();
+        WaitForVideoList(game);
         game.Do("call TitleScreen.LaunchMovieMenu", "call MovieMenu.LaunchVideoMenu", "call MovieMenu.MoviesPopupCancelPressed");
         Assert.DoesNotContain("MoviesPopup", game.Shown());
         Assert.Empty(Host.ActiveComponents().OfType<VideoMenu>());
@@ -288,7 +290,6 @@ public class MovieTests
     {
         using var server = VideoServer();
         using var game = new Game(videoListUrl: server.url + "videos.csv");
-        WaitForVideoList(game);
         OpenVideoMenu(game);
         Assert.Equal(new[] { "Trailer 3", "Underground 360", "The Batmobile" }, Rows(game));
 
@@ -312,7 +313,6 @@ public class MovieTests
     public void RemoteVideoWithoutInternetShowsThePopup()
     {
         using var game = new Game(offline: true);
-        WaitForVideoList(game);
         OpenVideoMenu(game);
         game.Printed();
         game.Do("call VideoMenu.PlayVideo 0");

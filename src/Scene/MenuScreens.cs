@@ -59,7 +59,7 @@ public static class MenuScreens
             {
                 if (image != null)
                 {
-                    Sprite sprite = Sprite.Create(new Texture2D(512, 512), new Rect(0f, 0f, 512f, 512f), Vector2.zero);
+                    Sprite sprite = Sprite.Create(null, new Rect(), Vector2.zero);
                     sprite.name = image;
                     Resources.Register("ToyViewer2D/" + image, sprite);
                 }

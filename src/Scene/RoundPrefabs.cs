@@ -4,8 +4,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The round's prefab assets: the player, the track with its kits, chunks and track objects, the
-/// particle effects, the goal row and the bosses. Made inside EngineHost.Assets() and registered
-/// by path.
+/// particle effects and the goal row (BossPrefabs makes the bosses). Made inside
+/// EngineHost.Assets() and registered by path.
 /// </summary>
 public static class RoundPrefabs
 {
@@ -30,7 +30,6 @@ public static class RoundPrefabs
         RegisterKits();
         RegisterChunks();
         RegisterTrack();
-        RegisterBosses();
     }
 
     //-----------------------------------------------------------------------------------
@@ -274,7 +273,7 @@ public static class RoundPrefabs
             }
         }
 
-        TrackChunk_New easy = ObstaclesChunk("Easy", "Obstacles", TrackLane.Middle, TrackLane.Left, TrackLane.Right, null);
+        TrackChunk_New easy = ObstaclesChunk("Easy", "Obstacles", TrackLane.Middle, TrackLane.Left, TrackLane.Right, "Pickup_Shield");
         GrapplePoint(easy, 24.0f, 38.0f);
         ObstaclesChunk("Medium", "Obstacles_A", TrackLane.Middle, TrackLane.Left, TrackLane.Right, "Pickup_Shield");
         ObstaclesChunk("Medium", "Obstacles_B", TrackLane.Left, TrackLane.Right, TrackLane.Middle, "Pickup_Invincibility");
@@ -418,183 +417,5 @@ public static class RoundPrefabs
         chunkLists.resourceFolder = "TrackChunks";
 
         Prefab("Round/Track", go);
-    }
-
-    //-----------------------------------------------------------------------------------
-    // Bosses ("Bosses/<prefab>" of the boss table) and what they throw
-
-    private static void RegisterBosses()
-    {
-        RegisterPenguin();
-        RegisterIvy();
-        RegisterJoker();
-        RegisterHarley();
-    }
-
-    /// <summary>
-    /// A boss root with its model (the Animator and the animation events' responder, added by the
-    /// caller), its shield and the node its damage effect plays on.
-    /// </summary>
-    private static GameObject BossRoot(string name, out GameObject model, out GameObject shield, out GameObject damageNode)
-    {
-        GameObject go = new GameObject(name);
-        model = Node("Model", go.transform);
-        model.AddComponent<Animator>();
-        shield = Node("Shield", go.transform);
-        damageNode = Node("DamagePFX", go.transform, new Vector3(0.0f, 2.0f, 0.0f));
-        return go;
-    }
-
-    private static void RegisterPenguin()
-    {
-        GameObject minionObject = new GameObject("Penguin_Minion");
-        BossPenguinMinion minion = minionObject.AddComponent<BossPenguinMinion>();
-        minion.health = 1;
-        minion.artContainer = Node("Art", minionObject.transform);
-        minion.animator = minion.artContainer.AddComponent<Animator>();
-        minion.damagePFXPrefab = Load("PFX/PFX_Damage");
-        minion.destructionPFXPrefab = Load("PFX/PFX_Explosion");
-        Prefab("BossObjects/Penguin_Minion", minionObject);
-
-        GameObject coinObject = new GameObject("Penguin_Coin");
-        coinObject.AddComponent<OnTrackPickup>().pickupType = OnTrackPickup.PickupType.Stud;
-        Prefab("BossObjects/Penguin_Coin", coinObject);
-
-        GameObject model, shield, damageNode;
-        GameObject go = BossRoot("BossPenguin", out model, out shield, out damageNode);
-        BossPenguin penguin = go.AddComponent<BossPenguin>();
-        penguin.animator = model.GetComponent<Animator>();
-        model.AddComponent<BossPenguinAnimationResponder>().penguin = penguin;
-        penguin.shield = shield;
-        penguin.throwLaunchNode = Node("ThrowLaunch", go.transform, new Vector3(0.0f, 3.0f, 0.0f));
-        penguin.coinPrefab = coinObject;
-        penguin.minionPrefab = minionObject;
-        penguin.damagePFXPrefab = Load("PFX/PFX_Hit");
-        penguin.damagePFXParentNode = damageNode;
-        Prefab("Bosses/BossPenguin", go);
-    }
-
-    private static void RegisterIvy()
-    {
-        GameObject seed = Prefab("BossObjects/Ivy_Seed", new GameObject("Ivy_Seed"));
-        GameObject target = Prefab("BossObjects/Ivy_Target", new GameObject("Ivy_Target"));
-        OnTrackPlatform vines = Platform("Ivy_Vines", OnTrackPlatform.InteractionTypes.CanJump, 1, 0.0f, 0.0f, "BossObjects");
-        OnTrackPlatform arch = Platform("Ivy_Arch", OnTrackPlatform.InteractionTypes.CanSlide, 0, 0.0f, 0.0f, "BossObjects");
-
-        GameObject model, shield, damageNode;
-        GameObject go = BossRoot("BossIvy", out model, out shield, out damageNode);
-        BossIvy ivy = go.AddComponent<BossIvy>();
-        ivy.animator = model.GetComponent<Animator>();
-        model.AddComponent<BossIvyAnimationResponder>().ivy = ivy;
-        ivy.shield = shield;
-        ivy.meshNode = Node("Mesh", model.transform, new Vector3(0.0f, 1.5f, 0.0f));
-        ivy.seedPrefab = seed;
-        ivy.seedLaunchLocator = Node("SeedLaunch", go.transform, new Vector3(0.0f, 3.0f, 0.0f));
-        ivy.bombTargetPrefab = target;
-        ivy.obstaclePatterns = new List<IvyAttackPattern>
-        {
-            IvyPattern(vines.gameObject, 0, arch.gameObject, 2),
-            IvyPattern(arch.gameObject, 1, vines.gameObject, 0),
-            IvyPattern(vines.gameObject, 2, arch.gameObject, 1),
-        };
-        ivy.damagePFXPrefab = Load("PFX/PFX_Hit");
-        ivy.damagePFXParentNode = damageNode;
-        Prefab("Bosses/BossIvy", go);
-    }
-
-    private static IvyAttackPattern IvyPattern(GameObject first, int firstLane, GameObject second, int secondLane)
-    {
-        IvyAttackPattern pattern = new IvyAttackPattern();
-        pattern.locations = new List<IvyAttackPattern.Location>();
-        foreach (var place in new[] { (first, firstLane, 8.0f), (second, secondLane, 14.0f) })
-        {
-            IvyAttackPattern.Location location = new IvyAttackPattern.Location();
-            location.obstacle = place.Item1;
-            location.laneIndex = place.Item2;
-            location.distance = place.Item3;
-            pattern.locations.Add(location);
-        }
-        return pattern;
-    }
-
-    private static void RegisterJoker()
-    {
-        GameObject bomb = Prefab("BossObjects/Joker_Bomb", new GameObject("Joker_Bomb"));
-        GameObject explosion = Effect("PFX_Bomb_Explosion");
-        GameObject target = Prefab("BossObjects/Joker_Target", new GameObject("Joker_Target"));
-        GameObject pop = Effect("PFX_Balloon_Pop");
-
-        GameObject model, shield, damageNode;
-        GameObject go = BossRoot("BossJoker", out model, out shield, out damageNode);
-        BossJoker joker = go.AddComponent<BossJoker>();
-        joker.animator = model.GetComponent<Animator>();
-        model.AddComponent<BossJokerAnimationResponder>().joker = joker;
-        joker.shieldNode = shield;
-        joker.despawnTimer = 2.0f;
-
-        // Two balloons pop a hit: four hits bring the boss down.
-        joker.balloons = new List<BalloonData>();
-        for (int i = 0; i < 8; ++i)
-        {
-            BalloonData balloon = new BalloonData();
-            balloon.meshNode = Node("Balloon" + i, model.transform, new Vector3(i * 0.25f - 1.0f, 4.0f, 0.0f));
-            balloon.pfxPrefab = pop;
-            balloon.pfxParentNode = balloon.meshNode;
-            joker.balloons.Add(balloon);
-        }
-
-        joker.bombPrefab = bomb;
-        joker.bombExplosionPrefab = explosion;
-        joker.bombTargetPrefab = target;
-        joker.bombLaunchPositionLeft = Node("BombLaunchLeft", go.transform, new Vector3(1.0f, 3.0f, 0.0f));
-        joker.bombLaunchPositionRight = Node("BombLaunchRight", go.transform, new Vector3(-1.0f, 3.0f, 0.0f));
-        joker.bombPatterns = new List<BombPattern>
-        {
-            BombPatternOf(new[] { 0, 2 }, new[] { 12.0f, 12.0f }),
-            BombPatternOf(new[] { 1, 0, 2 }, new[] { 8.0f, 12.0f, 16.0f }),
-            BombPatternOf(new[] { 1 }, new[] { 14.0f }),
-        };
-        joker.damagePFXPrefab = Load("PFX/PFX_Hit");
-        joker.damagePFXParentNode = damageNode;
-        Prefab("Bosses/BossJoker", go);
-    }
-
-    private static BombPattern BombPatternOf(int[] lanes, float[] distances)
-    {
-        BombPattern pattern = new BombPattern();
-        pattern.locations = new List<BombPattern.Location>();
-        for (int i = 0; i < lanes.Length; ++i)
-        {
-            BombPattern.Location location = new BombPattern.Location();
-            location.laneIndex = lanes[i];
-            location.distance = distances[i];
-            pattern.locations.Add(location);
-        }
-        return pattern;
-    }
-
-    private static void RegisterHarley()
-    {
-        GameObject projectileObject = new GameObject("Harley_Projectile");
-        BossHarleyProjectile projectile = projectileObject.AddComponent<BossHarleyProjectile>();
-        projectile.meshNode = Node("Mesh", projectileObject.transform);
-        projectile.pfxPrefab = Effect("PFX_Rocket_Explosion");
-        Prefab("BossObjects/Harley_Projectile", projectileObject);
-
-        GameObject model, shield, damageNode;
-        GameObject go = BossRoot("BossHarley", out model, out shield, out damageNode);
-        BossHarley harley = go.AddComponent<BossHarley>();
-        harley.animator = model.GetComponent<Animator>();
-        model.AddComponent<BossHarleyAnimationResponder>().harley = harley;
-        harley.shield = shield;
-        harley.meshNode = Node("Mesh", model.transform, new Vector3(0.0f, 1.5f, 0.0f));
-        harley.distanceFromPlayer = -15.0f;
-        harley.projectilePrefab = projectileObject;
-        harley.projectileLaunchLocator = Node("ProjectileLaunch", go.transform, new Vector3(0.0f, 2.0f, 0.0f));
-        // A character a lane, left to right: 0 empty, 1 low, 2 mid, 3 high.
-        harley.projectilePatterns = new List<string> { "100", "020", "003", "102", "310", "021" };
-        harley.damagePFXPrefab = Load("PFX/PFX_Hit");
-        harley.damagePFXParentNode = damageNode;
-        Prefab("Bosses/BossHarley", go);
     }
 }

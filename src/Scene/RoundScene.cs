@@ -12,6 +12,7 @@ public static class RoundScene
     public static void RegisterPrefabs()
     {
         RoundPrefabs.Register();
+        BossPrefabs.Register();
     }
 
     //-----------------------------------------------------------------------------------

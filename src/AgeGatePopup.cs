@@ -1,30 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// Asks the player's age; the answer decides what the age-gated buttons show.
+/// Asks the player's age; the answer decides what the age-gated buttons show. It shows and hides
+/// as the other popups do.
 /// </summary>
-public class AgeGatePopup : MonoBehaviour {
-
-    public Animator animator;
-
-    public void Show()
-    {
-        gameObject.SetActive(true);
-        animator.SetTrigger("In");
-    }
-
-    public void Hide()
-    {
-        animator.SetTrigger("Out");
-    }
-
-    /// <summary>
-    /// Deactivation waits for the Out animation to call this method.
-    /// </summary>
-    public void HideAnimationComplete()
-    {
-        gameObject.SetActive(false);
-    }
+public class AgeGatePopup : PopupNeedCoins {
 
     public void OnOverAgePressed()
     {

@@ -5,11 +5,11 @@ using Xunit;
 
 /// <summary>
 /// A round's jobs (issue 7): launch and track, input, track objects, death and continue, pause,
-/// goals, tutorial, follow camera; then the rules they rest on. Outside the tutorial a round runs
-/// two cruise chunks of studs, then the Easy chunk: studs, then in the middle lane an obstacle to
-/// jump at 14 m, one to slide under at 24 m and a destructible one at 34 m, a platform in the left
-/// lane, a right lane clear but for studs and a shield, and a grapple point above 24 m. The player
-/// runs 12 m a second there.
+/// goals, tutorial, follow camera; then the rules they rest on, and the slips of issue 10.
+/// Outside the tutorial a round runs two cruise chunks of studs, then the Easy chunk: studs, then
+/// in the middle lane an obstacle to jump at 14 m, one to slide under at 24 m and a destructible
+/// one at 34 m, a platform in the left lane, a right lane clear but for studs and a shield, and a
+/// grapple point above 24 m. The player runs 12 m a second there.
 /// </summary>
 public class RoundTests
 {
@@ -360,5 +360,62 @@ public class RoundTests
         Assert.Contains("[GoalDatabase] complete: Purchase", game.Printed());
         game.Do("call StoreScreen.OnBackButtonPressed", Launch);
         Assert.Equal(4, game.Active<Player>().projectilesRemaining);
+    }
+
+    //-----------------------------------------------------------------------------------
+    // The mended slips of issue 10
+
+    [Fact]
+    public void AnyPowerupGoalsCountPowerupsButNeverStuds()
+    {
+        using var game = new Game().Do("key T");
+        // A table of two any-powerup goals: one for a single run, one over all runs.
+        GoalDatabase goals = game.Active<GoalDatabase>();
+        goals.databaseCSV = new TextAsset("one, collect_single_run, any_powerup, 1, 100, 0\nall, collect, any_powerup, 1, 100, 0");
+        goals.Awake();
+        game.Do(Launch, "wait 2");
+        Assert.True(goals.goalData["one"].collectAnyPowerup);
+        Assert.DoesNotContain("complete: Collect", game.Printed());
+
+        // The shield in the clear lane completes both.
+        game.Do("swipe right", "wait 7");
+        string printed = game.Printed();
+        Assert.Contains("complete: CollectPickupSingleRun", printed);
+        Assert.Contains("complete: CollectPickup ", printed);
+        Assert.Equal(1, PlayerPrefs.GetInt("goal_all_int_value"));
+    }
+
+    [Fact]
+    public void MetPurchaseGoalIsNotCompletedAgainAfterARestart()
+    {
+        using var game = new Game().Do("key I", "call TitleScreen.LaunchStore", "call StoreItemUpgradeCharacter.UpgradeButtonPressed");
+        Assert.Contains("complete: Purchase", game.Printed());
+        int coins = PlayerSaveData.GetCurrency(PlayerSaveData.CurrencyType.Coins);
+        using var again = new Game(saveFile: game.saveFile);
+        Assert.DoesNotContain("complete: Purchase", again.Printed());
+        Assert.Equal(coins, PlayerSaveData.GetCurrency(PlayerSaveData.CurrencyType.Coins));
+    }
+
+    [Fact]
+    public void TrackUsesEveryKitAndChunkAndGoesToTheNextAreaAfterABoss()
+    {
+        using var game = RoundWithoutTutorial();
+        Track track = game.Active<GameEndlessRunner>().track;
+        // The last of the chunks' two kits is chosen too.
+        Assert.Contains(track.trackPieces, piece => piece.kit.name.StartsWith("Kit_Arches"));
+
+        // The first boss beaten: the runner is told as the boss tells it.
+        game.Do("call DebugMenu.SkipToBoss 0", "wait 8", "call GameEndlessRunner.OnBossDefeated", "call GameEndlessRunner.OnBossDestroyed true", "wait 4");
+        // Every kit given back is pooled under the prefab it was taken for.
+        Transform pool = game.Active<TrackKitPool>().transform;
+        Assert.NotEqual(0, pool.childCount);
+        foreach (Transform holder in pool)
+        {
+            Assert.All(holder.Cast<Transform>(), kit => Assert.Equal(holder.name.Replace("TrackKitPool_", "") + "(Clone)", kit.name));
+        }
+        // The second area of the ordering drawn anew; its first is Batcave.
+        Assert.Equal(TrackArea.Arkham, track.CurrentArea());
+        // Medium picks its chunks at random: its last one comes up.
+        Assert.Contains(track.trackPieces, piece => piece.chunk.name == "Obstacles_Grapple(Clone)");
     }
 }

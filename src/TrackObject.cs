@@ -58,12 +58,11 @@ public class TrackObject : MonoBehaviour
     //--------------------------------------------------------------------
 
     /// <summary>
-    /// Takes the object off the track for good.
+    /// Takes the object off the track for good. Its chunk and kit stay set until it is gone at the
+    /// end of the frame, as its Update may still run in this one (a boss minion follows its kit).
     /// </summary>
     public virtual void OnDestroyTrackObject()
     {
-        trackChunk = null;
-        trackKit = null;
         Destroy(gameObject);
     }
 

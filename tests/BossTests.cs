@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 /// <summary>
 /// The boss fights of a round (issue 9): natural progression, fighting, defeat, continue and
@@ -13,8 +12,6 @@ using Xunit.Abstractions;
 /// </summary>
 public class BossTests
 {
-    readonly ITestOutputHelper output;
-    public BossTests(ITestOutputHelper output) { this.output = output; }
     /// <summary>
     /// The animation events of the clip each boss trigger starts, the attack clips' throws first
     /// (the Joker's attack clip is played as a state).
@@ -36,7 +33,7 @@ public class BossTests
     static readonly string[] Throws = { "Attack", "SeedsThrown", "ThrowBomb1", "ThrowBomb2", "ThrowBomb3" };
 
     /// <summary>
-    /// A round of a player who has seen the tutorial, started as a user does; more save ints as
+    /// A round after the tutorial (the debug key T), started as a user does; save ints as
     /// "key value". Frames run as the engine plays the boss's clips: the clip each trigger
     /// starts sends its animation events at once (with throws off, the attack clips throw
     /// nothing: a boss that never hits).
@@ -46,14 +43,17 @@ public class BossTests
         public readonly Game game;
         public readonly GameEndlessRunner runner;
         public bool throws = true;
+        readonly StringWriter errors = new StringWriter();
+        readonly TextWriter console = Console.Error;
         readonly Dictionary<BossPenguinMinion, float> minionAttacks = new Dictionary<BossPenguinMinion, float>();
 
         public Round(params string[] save)
         {
             string file = Path.Combine(Path.GetTempPath(), "boss-test-" + Guid.NewGuid().ToString("N") + ".save");
-            File.WriteAllLines(file, save.Append("save_tutorial_displayed 1").Select(line => "int\t" + line.Replace(' ', '\t')));
+            File.WriteAllLines(file, save.Select(line => "int\t" + line.Replace(' ', '\t')));
+            Console.SetError(errors);
             game = new Game(saveFile: file);
-            game.Do("call TitleScreen.LaunchCostumeSelect", "wait 1", "call CostumeSelect.LaunchGame", "wait 1");
+            game.Do("key T", "call TitleScreen.LaunchCostumeSelect", "wait 1", "call CostumeSelect.LaunchGame", "wait 1");
             runner = game.Active<GameEndlessRunner>();
         }
 
@@ -163,29 +163,61 @@ public class BossTests
                 }
             }
             var attacks = minionAttacks.Where(a => a.Key != null && a.Key.IsAttacking()).ToList();
-            foreach (var attack in attacks)
+            if (attacks.Any(a => Time.time - a.Value < 2.15f))
             {
-                int lane = Array.IndexOf(attack.Key.presentInLane, true);
-                if (Time.time - attack.Value < 2.15f)
-                {
-                    if ((int)player.lane == lane)
-                    {
-                        MoveTo(Enumerable.Range(0, 3).First(l => !attacks.Any(a => Array.IndexOf(a.Key.presentInLane, true) == l)));
-                    }
-                    return;
-                }
+                MoveTo(SafeLane());
+                return;
             }
             foreach (var attack in attacks)
             {
-                MoveTo(Array.IndexOf(attack.Key.presentInLane, true));
+                MoveTo(Lane(attack.Key));
                 Tap();
                 return;
             }
         }
 
+        public static int Lane(TrackObject trackObject)
+        {
+            return Array.IndexOf(trackObject.presentInLane, true);
+        }
+
+        public IEnumerable<BossPenguinMinion> Charging()
+        {
+            return Host.ActiveComponents().OfType<BossPenguinMinion>().Where(m => m.IsAttacking());
+        }
+
+        /// <summary>
+        /// The next minion to start a charge (its animator's Attack trigger).
+        /// </summary>
+        public BossPenguinMinion NextCharge()
+        {
+            BossPenguinMinion minion = null;
+            Assert.True(Until(() =>
+            {
+                var minions = Host.ActiveComponents().OfType<BossPenguinMinion>().ToList();
+                minion = minions.FirstOrDefault(m => m.artContainer.GetComponent<Animator>().triggers.Contains("Attack"));
+                minions.ForEach(m => m.artContainer.GetComponent<Animator>().triggers.Clear());
+                return minion != null;
+            }, 15.0f));
+            return minion;
+        }
+
+        /// <summary>
+        /// The player's lane, or the first one, when no minion charges down it.
+        /// </summary>
+        public int SafeLane()
+        {
+            return Enumerable.Range(0, 3).Prepend((int)player.lane).First(lane => !Charging().Any(m => Lane(m) == lane));
+        }
+
+        /// <summary>
+        /// Nothing the game ran threw (the engine logs such exceptions).
+        /// </summary>
         public void Dispose()
         {
             game.Dispose();
+            Console.SetError(console);
+            Assert.Equal("", errors.ToString());
         }
     }
 
@@ -234,7 +266,7 @@ public class BossTests
         using var round = new Round(Round.GoalsBefore("goal_freeze_1"));
         round.SkipTo(0);
         round.Printed();
-        Assert.True(round.Until(() => { round.Hunt(); return round.boss.GetComponent<BossPenguin>().CurrentHealthPercentage() == 0.0f; }, 90.0f));
+        Assert.True(round.Until(() => { round.Hunt(); return round.Boss().CurrentHealthPercentage() == 0.0f; }, 90.0f));
         round.Play(0.1f);
         Assert.DoesNotContain("BossHealthBar", round.game.Shown("HUD"));
         string printed = round.Printed();
@@ -244,8 +276,9 @@ public class BossTests
         round.Play(8.0f);
         printed = round.Printed();
         Assert.Matches("audio: Play Transition(.|\n)*complete: DestroyBoss", printed);
-        Assert.Contains("Description: Defeat Mr. Freeze.", round.game.Shown("GoalNotice"));
-        Assert.Equal(TrackArea.Gotham, round.runner.track.CurrentArea());
+        // The track is rebuilt for the area after the arena, without a boss.
+        Assert.True(round.runner.track.currentDifficultyIndex > 4);
+        Assert.Null(round.boss);
     }
 
     [Fact]
@@ -255,7 +288,7 @@ public class BossTests
         round.game.Do("swipe right");
         Assert.True(round.Until(() => round.boss != null, 45.0f));
         GameObject first = round.boss;
-        // Standing in the lane of the minion that charges.
+        // In the right lane until the minion there charges.
         Assert.True(round.Until(() => !round.player.alive, 30.0f));
         Assert.True(round.Until(() => round.game.Shown("DJMode") != "", 5.0f));
         Assert.Equal(Vector3.one * 100000.0f, first.transform.position);
@@ -305,6 +338,7 @@ public class BossTests
 
         Assert.True(round.Until(() => round.boss != null, 60.0f));
         Assert.Equal(BossDatabase.Type.PoisonIvy, round.runner.currentBossType);
+        // At difficulty 1 her wind-up plays at 1.5 s between attacks over 2 s at difficulty 0.
         Animator animator = round.boss.GetComponentInChildren<Animator>();
         Assert.True(round.Until(() => animator.speed < 1.0f, 5.0f));
         Assert.Equal(0.75f, animator.speed);
@@ -313,8 +347,25 @@ public class BossTests
         Assert.True(round.Until(() => round.boss != null, 60.0f));
         Assert.Equal(BossDatabase.Type.Penguin, round.runner.currentBossType);
         Assert.True(round.Until(() => { round.Hunt(); return round.Boss().CurrentHealthPercentage() < 1.0f; }, 30.0f));
+        // One minion of fourteen at difficulty 2.
         round.Play(0.1f);
         Assert.Contains("HUD/BossHealthBar/Health: 93%", round.game.Shown("HUD"));
+    }
+
+    [Fact]
+    public void BeatingTheBossInHarleysPlaceOfTheOrderMakesTheOrderRandom()
+    {
+        using var round = new Round();
+        round.runner.track.debugDontSpawnObstacles = true;
+        round.throws = false;
+        for (int boss = 0; boss < 5; ++boss)
+        {
+            Assert.DoesNotContain("save_random_boss_order", File.ReadAllText(round.game.saveFile));
+            round.SkipTo(3);
+            Assert.True(round.Beat());
+            round.Play(8.0f);
+        }
+        Assert.Contains("save_random_boss_order\t1", File.ReadAllText(round.game.saveFile));
     }
 
     /// <summary>
@@ -376,7 +427,7 @@ public class BossTests
 
         // Run into it: the death during the fight hides the boss and its seeds (issue 10: with a
         // seed landed, ToggleDJMode went on without it).
-        round.MoveTo(Array.IndexOf(seed.presentInLane, true));
+        round.MoveTo(Round.Lane(seed));
         Assert.True(round.Until(() => !round.player.alive, 5.0f));
         Assert.True(round.Until(() => round.game.Shown("DJMode") != "", 5.0f));
         Assert.False(round.runner.gameObject.activeSelf);
@@ -407,25 +458,23 @@ public class BossTests
     {
         using var round = new Round();
         round.SkipTo(0);
-        BossPenguinMinion minion = null;
-        Assert.True(round.Until(() => (minion = Host.ActiveComponents().OfType<BossPenguinMinion>().FirstOrDefault(m => m.IsAttacking())) != null, 15.0f));
+        BossPenguinMinion minion = round.NextCharge();
         float start = Time.time;
-        int lane = Array.IndexOf(minion.presentInLane, true);
-        round.MoveTo(lane);
+        round.MoveTo(Round.Lane(minion));
         round.Tap();
-        round.MoveTo(lane == 1 ? 0 : 1);
+        round.MoveTo(round.SafeLane());
         // Advancing, then at the player for a second each.
         round.Until(() => Time.time - start > 2.15f, 3.0f);
         Assert.True(minion.artContainer.activeSelf);
 
-        round.MoveTo(lane);
+        round.MoveTo(Round.Lane(minion));
         round.Tap();
         round.Play(0.5f);
         Assert.False(minion.artContainer.activeSelf);
         Assert.Contains("HUD/BossHealthBar/Health: 86%", round.game.Shown("HUD"));
 
-        Assert.True(round.Until(() => (minion = Host.ActiveComponents().OfType<BossPenguinMinion>().FirstOrDefault(m => m.IsAttacking())) != null, 15.0f));
-        round.MoveTo(Array.IndexOf(minion.presentInLane, true));
+        minion = round.NextCharge();
+        round.MoveTo(Round.Lane(minion));
         Assert.True(round.Until(() => !round.player.alive, 3.0f));
     }
 
@@ -511,8 +560,7 @@ public class BossTests
         round.throws = false;
         round.SkipTo(1);
         Assert.True(round.Beat());
-        round.Play(8.0f);
+        Assert.True(round.Until(() => round.game.Shown("GoalNotice").Contains("Description: Defeat Poison Ivy within 60 seconds."), 8.0f));
         Assert.Contains("complete: DestroyBossFast", round.Printed());
-        Assert.Contains("Description: Defeat Poison Ivy within 60 seconds.", round.game.Shown("GoalNotice"));
     }
 }

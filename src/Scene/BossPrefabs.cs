@@ -101,7 +101,6 @@ public static class BossPrefabs
         harley.shield = shield;
         harley.meshNode = Node("Mesh", animator.transform, new Vector3(0.0f, 1.5f, 0.0f));
         harley.distanceFromPlayer = -15.0f;
-        harley.maxHealth = 3;
 
         harley.projectilePrefab = projectileObject;
         harley.projectileLaunchLocator = Node("ProjectileLaunch", go.transform, new Vector3(0.0f, 2.0f, 0.0f));
@@ -133,7 +132,6 @@ public static class BossPrefabs
         animator.gameObject.AddComponent<BossIvyAnimationResponder>().ivy = ivy;
         ivy.shield = shield;
         ivy.meshNode = Node("Mesh", animator.transform, new Vector3(0.0f, 1.5f, 0.0f));
-        ivy.maxHealth = 3;
 
         ivy.seedPrefab = new GameObject("Ivy_Seed");
         ivy.seedLaunchLocator = Node("SeedLaunch", go.transform, new Vector3(0.0f, 2.0f, 0.0f));

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Player for 360 videos. The video itself is not rendered: playback time runs for
-/// playbackDuration seconds and drives the subtitles.
+/// Player for 360 videos, a stand-in for the 360 video player: the video itself is not rendered;
+/// playback time runs for playbackDuration seconds and drives the subtitles.
 /// </summary>
 public class Video360Button : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using static SceneNodes;
 
 /// <summary>
 /// The boss prefabs, registered as "Bosses/<prefab>" as the boss table names them, each with its
@@ -29,11 +30,6 @@ public static class BossPrefabs
 
     //-----------------------------------------------------------------------------------
     // Helpers
-
-    private static GameObject Node(string name, Transform parent, Vector3 localPosition)
-    {
-        return RoundPrefabs.Node(name, parent, localPosition);
-    }
 
     private static GameObject Effect(string name)
     {

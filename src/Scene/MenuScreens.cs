@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneNodes;
 
 /// <summary>
 /// The menu subscreens the title screen opens (costume select, builder, character biography, movie
@@ -188,13 +189,13 @@ public static class MenuScreens
 
         screen.playButton = Node("PlayButton", root.transform);
         screen.playButton.AddComponent<Button>();
-        Label("Label", screen.playButton.transform, "PLAY");
+        Label("Label", screen.playButton.transform, "PLAY", true);
         screen.buyNode = Node("BuyNode", root.transform, false);
         screen.buyNode.AddComponent<Animator>();
         screen.buyNode.AddComponent<Button>();
-        screen.buyButtonCostDisplay = TextNode("Cost", screen.buyNode.transform);
-        screen.displayName = TextNode("Name", root.transform);
-        screen.rarity = TextNode("Rarity", root.transform);
+        screen.buyButtonCostDisplay = Label("Cost", screen.buyNode.transform, null);
+        screen.displayName = Label("Name", root.transform, null);
+        screen.rarity = Label("Rarity", root.transform, null);
         screen.stars = Stars(root.transform);
         return root;
     }
@@ -224,7 +225,7 @@ public static class MenuScreens
 
         builder.startGameButton = Node("StartGameButton", root.transform);
         builder.startGameButton.AddComponent<Button>();
-        Label("Label", builder.startGameButton.transform, "GO");
+        Label("Label", builder.startGameButton.transform, "GO", true);
 
         builder.carouselContentNode = Node("Parts", root.transform);
         builder.carouselItemPrefab = Resources.Load<GameObject>("UI/BuilderCarouselItem");
@@ -237,16 +238,16 @@ public static class MenuScreens
         builder.categoryWheel = CategoryButton("Wheel", categories);
 
         Transform partInfo = Node("PartInfo", root.transform).transform;
-        builder.partName = TextNode("Name", partInfo);
-        builder.partRarity = TextNode("Rarity", partInfo);
+        builder.partName = Label("Name", partInfo, null);
+        builder.partRarity = Label("Rarity", partInfo, null);
         builder.stars = Stars(partInfo);
 
         builder.headstartButton = Node("HeadstartButton", root.transform);
         builder.headstartButton.AddComponent<Button>();
-        Label("Label", builder.headstartButton.transform, "HEADSTART");
+        Label("Label", builder.headstartButton.transform, "HEADSTART", true);
         builder.headstartButtonActive = Node("Active", builder.headstartButton.transform);
         builder.headstartButtonInactive = Node("Inactive", builder.headstartButton.transform);
-        builder.headstartButtonCost = TextNode("Cost", builder.headstartButtonInactive.transform);
+        builder.headstartButtonCost = Label("Cost", builder.headstartButtonInactive.transform, null);
 
         Transform stats = Node("Stats", root.transform).transform;
         builder.statHealth = StatBar("Health", stats);
@@ -290,16 +291,16 @@ public static class MenuScreens
         GameObject root = new GameObject("StoreItemUpgradeCharacter");
         StoreItemUpgradeCharacter item = root.AddComponent<StoreItemUpgradeCharacter>();
         item.animator = root.AddComponent<Animator>();
-        item.itemName = TextNode("Name", root.transform);
+        item.itemName = Label("Name", root.transform, null);
         item.batarangIcon = Node("BatarangIcon", root.transform, false);
         item.shieldIcon = Node("ShieldIcon", root.transform, false);
         item.magnetIcon = Node("MagnetIcon", root.transform, false);
         item.purchase = Node("Purchase", root.transform);
         item.purchase.AddComponent<Button>();
-        item.purchaseCost = TextNode("Cost", item.purchase.transform);
+        item.purchaseCost = Label("Cost", item.purchase.transform, null);
         item.maxLevel = Node("MaxLevel", root.transform, false);
-        item.boostDescriptionA = TextNode("BoostA", root.transform);
-        item.boostDescriptionB = TextNode("BoostB", root.transform);
+        item.boostDescriptionA = Label("BoostA", root.transform, null);
+        item.boostDescriptionB = Label("BoostB", root.transform, null);
         item.upgradeLevels = UpgradeLevels(root.transform);
         item.pushNotification = Node("New", root.transform, false);
         return root;
@@ -310,14 +311,14 @@ public static class MenuScreens
         GameObject root = new GameObject("StoreItemUpgradeVehicle");
         StoreItemUpgradeVehicle item = root.AddComponent<StoreItemUpgradeVehicle>();
         item.animator = root.AddComponent<Animator>();
-        item.itemName = TextNode("Name", root.transform);
+        item.itemName = Label("Name", root.transform, null);
         item.icon = Node("Icon", root.transform).AddComponent<Image>();
         item.purchase = Node("Purchase", root.transform);
         item.purchase.AddComponent<Button>();
-        item.purchaseCost = TextNode("Cost", item.purchase.transform);
+        item.purchaseCost = Label("Cost", item.purchase.transform, null);
         item.maxLevel = Node("MaxLevel", root.transform, false);
-        item.boostDescriptionA = TextNode("BoostA", root.transform);
-        item.boostDescriptionB = TextNode("BoostB", root.transform);
+        item.boostDescriptionA = Label("BoostA", root.transform, null);
+        item.boostDescriptionB = Label("BoostB", root.transform, null);
         item.upgradeLevels = UpgradeLevels(root.transform);
         item.pushNotification = Node("New", root.transform, false);
         return root;
@@ -327,7 +328,7 @@ public static class MenuScreens
     {
         GameObject root = new GameObject("StoreItemLocked");
         StoreItemLocked item = root.AddComponent<StoreItemLocked>();
-        item.unlockRequirement = TextNode("Requirement", root.transform);
+        item.unlockRequirement = Label("Requirement", root.transform, null);
         item.icon = Node("Icon", root.transform).AddComponent<Image>();
         return root;
     }
@@ -353,11 +354,11 @@ public static class MenuScreens
     {
         GameObject root = new GameObject("CharacterBio");
         CharacterBiographyScreen screen = root.AddComponent<CharacterBiographyScreen>();
-        screen.characterName = TextNode("Name", root.transform);
-        screen.characterBiography = TextNode("Biography", root.transform);
-        screen.characterRatingDesc = TextNode("RatingDesc", root.transform);
-        screen.characterRatingValue = TextNode("RatingValue", root.transform);
-        screen.characterFact = TextNode("Fact", root.transform);
+        screen.characterName = Label("Name", root.transform, null);
+        screen.characterBiography = Label("Biography", root.transform, null);
+        screen.characterRatingDesc = Label("RatingDesc", root.transform, null);
+        screen.characterRatingValue = Label("RatingValue", root.transform, null);
+        screen.characterFact = Label("Fact", root.transform, null);
         screen.scrollbar = Node("Scrollbar", root.transform).AddComponent<Scrollbar>();
 
         Transform characters = Node("Characters", root.transform).transform;
@@ -376,7 +377,7 @@ public static class MenuScreens
     {
         GameObject root = new GameObject("VideoRow");
         root.AddComponent<Button>();
-        TextNode("Header", root.transform);
+        Label("Header", root.transform, null);
         return root;
     }
 
@@ -426,8 +427,8 @@ public static class MenuScreens
     static GameObject Popup(string name, Transform parent)
     {
         GameObject popup = Node(name, parent, false);
-        Label("Label", Node("OK", popup.transform).transform, "OK");
-        Label("Label", Node("Cancel", popup.transform).transform, "CANCEL");
+        Label("Label", Node("OK", popup.transform).transform, "OK", true);
+        Label("Label", Node("Cancel", popup.transform).transform, "CANCEL", true);
         return popup;
     }
 
@@ -460,29 +461,29 @@ public static class MenuScreens
         viewer.model2DToggleButton.AddComponent<Button>();
 
         Transform info = Node("Info", root.transform).transform;
-        viewer.boxName = TextNode("BoxName", info);
-        viewer.boxUniverse = TextNode("BoxUniverse", info);
-        viewer.boxType = TextNode("BoxType", info);
+        viewer.boxName = Label("BoxName", info, null);
+        viewer.boxUniverse = Label("BoxUniverse", info, null);
+        viewer.boxType = Label("BoxType", info, null);
         viewer.modelInfoAnimator = Node("ModelInfo", root.transform).AddComponent<Animator>();
         Transform modelInfo = viewer.modelInfoAnimator.transform;
-        viewer.modelName = TextNode("ModelName", modelInfo);
-        viewer.modelSkuName = TextNode("SkuName", modelInfo);
-        viewer.modelSkuNumber = TextNode("SkuNumber", modelInfo);
-        viewer.modelSkuNumber2 = TextNode("SkuNumber2", modelInfo);
-        viewer.moreInfoHeader = TextNode("MoreInfoHeader", modelInfo);
+        viewer.modelName = Label("ModelName", modelInfo, null);
+        viewer.modelSkuName = Label("SkuName", modelInfo, null);
+        viewer.modelSkuNumber = Label("SkuNumber", modelInfo, null);
+        viewer.modelSkuNumber2 = Label("SkuNumber2", modelInfo, null);
+        viewer.moreInfoHeader = Label("MoreInfoHeader", modelInfo, null);
         viewer.moreInfoSprite = Node("MoreInfoImage", modelInfo).AddComponent<Image>();
 
         viewer.videoButton = Node("VideoButton", root.transform, false);
-        viewer.videoButtonHeader = TextNode("Header", viewer.videoButton.transform);
-        viewer.videoButtonBody = TextNode("Body", viewer.videoButton.transform);
+        viewer.videoButtonHeader = Label("Header", viewer.videoButton.transform, null);
+        viewer.videoButtonBody = Label("Body", viewer.videoButton.transform, null);
         viewer.videoButtonImage = Node("Thumbnail", viewer.videoButton.transform).AddComponent<Image>();
 
         viewer.androidAnimator0 = Node("AndroidBack0", root.transform).AddComponent<Animator>();
         viewer.androidAnimator1 = Node("AndroidBack1", root.transform).AddComponent<Animator>();
         viewer.loadingText = Node("Loading", root.transform, false);
         viewer.agePopUp = Node("AgePopup", root.transform, false);
-        Label("Label", Node("Continue", viewer.agePopUp.transform).transform, "OK");
-        Label("Label", Node("Close", viewer.agePopUp.transform).transform, "BACK");
+        Label("Label", Node("Continue", viewer.agePopUp.transform).transform, "OK", true);
+        Label("Label", Node("Close", viewer.agePopUp.transform).transform, "BACK", true);
 
         Transform boxes = Node("Boxes", root.transform).transform;
         GameObject boxPrefab = Resources.Load<GameObject>("UI/ToyViewerBox");
@@ -539,29 +540,6 @@ public static class MenuScreens
     static void Register(string name, GameObject prefab)
     {
         Resources.Register("UI/" + name, prefab);
-    }
-
-    static GameObject Node(string name, Transform parent, bool active = true)
-    {
-        GameObject node = new GameObject(name);
-        node.transform.SetParent(parent, false);
-        node.SetActive(active);
-        return node;
-    }
-
-    static Text TextNode(string name, Transform parent)
-    {
-        return Node(name, parent).AddComponent<Text>();
-    }
-
-    /// <summary>
-    /// A fixed label, translated as it shows.
-    /// </summary>
-    static void Label(string name, Transform parent, string text)
-    {
-        GameObject label = Node(name, parent);
-        label.AddComponent<Text>().text = text;
-        label.AddComponent<UILocTextLabel>();
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneNodes;
 
 /// <summary>
 /// The round's prefab assets: the player, the track with its kits, chunks and track objects, the
@@ -34,42 +35,6 @@ public static class RoundPrefabs
 
     //-----------------------------------------------------------------------------------
     // Helpers
-
-    public static GameObject Node(string name, Transform parent)
-    {
-        GameObject go = new GameObject(name);
-        if (parent != null)
-        {
-            go.transform.SetParent(parent, false);
-        }
-        return go;
-    }
-
-    public static GameObject Node(string name, Transform parent, Vector3 localPosition)
-    {
-        GameObject go = Node(name, parent);
-        go.transform.localPosition = localPosition;
-        return go;
-    }
-
-    public static Text Label(string name, Transform parent, string text)
-    {
-        Text label = Node(name, parent).AddComponent<Text>();
-        label.text = text;
-        return label;
-    }
-
-    /// <summary>
-    /// A button's object: a Button with its caption.
-    /// </summary>
-    public static GameObject ButtonNode(string name, Transform parent, string caption)
-    {
-        GameObject go = Node(name, parent);
-        go.AddComponent<Image>();
-        go.AddComponent<Button>();
-        Label("Label", go.transform, caption);
-        return go;
-    }
 
     private static GameObject Prefab(string path, GameObject go)
     {

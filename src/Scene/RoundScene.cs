@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneNodes;
 
 /// <summary>
 /// The round's part of the scene: the game runner with its follow camera, the databases, pools and
@@ -22,7 +23,7 @@ public static class RoundScene
         GameObject root = new GameObject("Round");
 
         // The screens first: the goal notice lives on the HUD.
-        Transform gameUI = RoundPrefabs.Node("GameUI", root.transform).transform;
+        Transform gameUI = Node("GameUI", root.transform).transform;
         GameObject goalDisplayPrefab = Resources.Load<GameObject>("Round/GoalDisplay");
         HUD hud = BuildHUD(gameUI);
         EOR eor = BuildEOR(gameUI, goalDisplayPrefab);
@@ -30,7 +31,7 @@ public static class RoundScene
         PauseMenu pauseMenu = BuildPauseMenu(gameUI, goalDisplayPrefab);
         BuildTutorialScreens(gameUI);
 
-        GameData gameData = RoundPrefabs.Node("GameData", root.transform).AddComponent<GameData>();
+        GameData gameData = Node("GameData", root.transform).AddComponent<GameData>();
         gameData.batarangUpgradeCosts = new List<int> { 500, 1000, 2000, 4000, 8000 };
         gameData.magnetUpgradeCosts = new List<int> { 500, 1000, 2000, 4000, 8000 };
         gameData.shieldUpgradeCosts = new List<int> { 500, 1000, 2000, 4000, 8000 };
@@ -38,25 +39,25 @@ public static class RoundScene
         gameData.rareUpgradeCosts = new List<int> { 500, 1000, 2000, 4000, 8000 };
         gameData.epicUpgradeCosts = new List<int> { 1000, 2000, 4000, 8000, 16000 };
 
-        RoundPrefabs.Node("CameraManager", root.transform).AddComponent<CameraManager>();
-        RoundPrefabs.Node("VOHandler", root.transform).AddComponent<VOHandler>();
+        Node("CameraManager", root.transform).AddComponent<CameraManager>();
+        Node("VOHandler", root.transform).AddComponent<VOHandler>();
 
-        EnvironmentSwapper swapper = RoundPrefabs.Node("EnvironmentSwapper", root.transform).AddComponent<EnvironmentSwapper>();
+        EnvironmentSwapper swapper = Node("EnvironmentSwapper", root.transform).AddComponent<EnvironmentSwapper>();
         swapper.trackGroupings = RoundPrefabs.KitGroupings();
         swapper.trackObjectMappingsCSV = Resources.Load<TextAsset>("TrackObjectMappings");
 
-        Transform pools = RoundPrefabs.Node("Pools", root.transform).transform;
-        GameObject kitPool = RoundPrefabs.Node("TrackKitPool", pools);
+        Transform pools = Node("Pools", root.transform).transform;
+        GameObject kitPool = Node("TrackKitPool", pools);
         kitPool.AddComponent<GenericObjectPool>();
         kitPool.AddComponent<TrackKitPool>();
-        GameObject objectPool = RoundPrefabs.Node("TrackObjectPool", pools);
+        GameObject objectPool = Node("TrackObjectPool", pools);
         objectPool.AddComponent<GenericObjectPool>();
         objectPool.AddComponent<TrackObjectPool>();
-        GameObject pfxPool = RoundPrefabs.Node("PFXPool", pools);
+        GameObject pfxPool = Node("PFXPool", pools);
         pfxPool.AddComponent<GenericObjectPool>();
         pfxPool.AddComponent<PFXPool>();
 
-        GoalDatabase goals = RoundPrefabs.Node("GoalDatabase", root.transform).AddComponent<GoalDatabase>();
+        GoalDatabase goals = Node("GoalDatabase", root.transform).AddComponent<GoalDatabase>();
         goals.databaseCSV = Resources.Load<TextAsset>("Goals");
         goals.goalDisplayPrefab = goalDisplayPrefab;
         goals.goalCompleteAnimator = hud.transform.Find("GoalNotice").GetComponent<Animator>();
@@ -64,7 +65,7 @@ public static class RoundScene
         goals.goalCompleteDisplayDuration = 4.0f;
 
         // The runner wakes last: it makes the player and the track.
-        GameObject game = RoundPrefabs.Node("Game", root.transform);
+        GameObject game = Node("Game", root.transform);
         GameEndlessRunner runner = game.AddComponent<GameEndlessRunner>();
         runner.playerPrefab = Resources.Load<GameObject>("Round/Player");
         runner.trackPrefab = Resources.Load<GameObject>("Round/Track");
@@ -81,7 +82,7 @@ public static class RoundScene
 
     private static FollowCameraController BuildFollowCamera(Transform parent)
     {
-        GameObject go = RoundPrefabs.Node("FollowCamera", parent);
+        GameObject go = Node("FollowCamera", parent);
         Camera camera = go.AddComponent<Camera>();
         camera.fieldOfView = 60.0f;
         camera.nearClipPlane = 0.3f;
@@ -135,29 +136,29 @@ public static class RoundScene
 
     private static HUD BuildHUD(Transform parent)
     {
-        GameObject go = RoundPrefabs.Node("HUD", parent);
+        GameObject go = Node("HUD", parent);
         HUD hud = go.AddComponent<HUD>();
-        hud.distanceText = RoundPrefabs.Label("Distance", go.transform, "0m");
-        hud.studsText = RoundPrefabs.Label("Studs", go.transform, "0");
-        hud.pauseButton = RoundPrefabs.ButtonNode("PauseButton", go.transform, "Pause");
-        hud.vehicleButton = RoundPrefabs.ButtonNode("VehicleButton", go.transform, "Vehicle");
+        hud.distanceText = Label("Distance", go.transform, "0m");
+        hud.studsText = Label("Studs", go.transform, "0");
+        hud.pauseButton = ButtonNode("PauseButton", go.transform, "Pause");
+        hud.vehicleButton = ButtonNode("VehicleButton", go.transform, "Vehicle");
 
-        hud.bossHealthBar = RoundPrefabs.Node("BossHealthBar", go.transform);
+        hud.bossHealthBar = Node("BossHealthBar", go.transform);
         hud.bossHealthAnimator = hud.bossHealthBar.AddComponent<Animator>();
-        hud.bossHealthFill = RoundPrefabs.Node("Fill", hud.bossHealthBar.transform).transform;
-        hud.bossHealthText = RoundPrefabs.Label("Health", hud.bossHealthBar.transform, "");
+        hud.bossHealthFill = Node("Fill", hud.bossHealthBar.transform).transform;
+        hud.bossHealthText = Label("Health", hud.bossHealthBar.transform, "");
         hud.bossHealthBar.SetActive(false);
 
-        HUDGrapplePoint grapplePoint = RoundPrefabs.Node("GrapplePoint", go.transform).AddComponent<HUDGrapplePoint>();
-        grapplePoint.tutorialHighlight = RoundPrefabs.Node("Highlight", grapplePoint.transform);
-        RoundPrefabs.Label("Label", grapplePoint.tutorialHighlight.transform, "Tap the grapple point");
+        HUDGrapplePoint grapplePoint = Node("GrapplePoint", go.transform).AddComponent<HUDGrapplePoint>();
+        grapplePoint.tutorialHighlight = Node("Highlight", grapplePoint.transform);
+        Label("Label", grapplePoint.tutorialHighlight.transform, "Tap the grapple point");
         grapplePoint.tutorialHighlight.SetActive(false);
 
         // The goal-complete notice; GoalDatabase puts its goal row in the holder.
-        GameObject notice = RoundPrefabs.Node("GoalNotice", go.transform);
+        GameObject notice = Node("GoalNotice", go.transform);
         notice.AddComponent<Animator>();
-        RoundPrefabs.Label("Title", notice.transform, "Goal complete!");
-        RoundPrefabs.Node("Holder", notice.transform);
+        Label("Title", notice.transform, "Goal complete!");
+        Node("Holder", notice.transform);
         notice.SetActive(false);
 
         go.SetActive(false);
@@ -166,25 +167,25 @@ public static class RoundScene
 
     private static EOR BuildEOR(Transform parent, GameObject goalDisplayPrefab)
     {
-        GameObject go = RoundPrefabs.Node("EOR", parent);
+        GameObject go = Node("EOR", parent);
         EOR eor = go.AddComponent<EOR>();
-        eor.distanceText = RoundPrefabs.Label("Distance", go.transform, "");
-        eor.studsText = RoundPrefabs.Label("Studs", go.transform, "");
+        eor.distanceText = Label("Distance", go.transform, "");
+        eor.studsText = Label("Studs", go.transform, "");
         eor.goalsPrefab = goalDisplayPrefab;
-        eor.goalsContainer = RoundPrefabs.Node("Goals", go.transform);
-        RoundPrefabs.ButtonNode("RestartButton", go.transform, "Restart");
-        RoundPrefabs.ButtonNode("QuitButton", go.transform, "Quit");
-        RoundPrefabs.ButtonNode("StoreButton", go.transform, "Store");
+        eor.goalsContainer = Node("Goals", go.transform);
+        ButtonNode("RestartButton", go.transform, "Restart");
+        ButtonNode("QuitButton", go.transform, "Quit");
+        ButtonNode("StoreButton", go.transform, "Store");
         go.SetActive(false);
         return eor;
     }
 
     private static DJMode BuildDJMode(Transform parent)
     {
-        GameObject go = RoundPrefabs.Node("DJMode", parent);
+        GameObject go = Node("DJMode", parent);
         DJMode djMode = go.AddComponent<DJMode>();
-        djMode.timerText = RoundPrefabs.Label("Timer", go.transform, "");
-        djMode.hitsText = RoundPrefabs.Label("Hits", go.transform, "");
+        djMode.timerText = Label("Timer", go.transform, "");
+        djMode.hitsText = Label("Hits", go.transform, "");
         djMode.duration = 5.0f;
         djMode.hitsToWin = 6;
         djMode.hitsPerContinueUsed = 2;
@@ -194,25 +195,25 @@ public static class RoundScene
 
     private static PauseMenu BuildPauseMenu(Transform parent, GameObject goalDisplayPrefab)
     {
-        GameObject go = RoundPrefabs.Node("PauseMenu", parent);
+        GameObject go = Node("PauseMenu", parent);
         PauseMenu pauseMenu = go.AddComponent<PauseMenu>();
-        RoundPrefabs.Label("Title", go.transform, "Paused");
+        Label("Title", go.transform, "Paused");
         pauseMenu.musicOn = Toggle("MusicOn", go.transform, "Music: on");
         pauseMenu.musicOff = Toggle("MusicOff", go.transform, "Music: off");
         pauseMenu.sfxOn = Toggle("SfxOn", go.transform, "SFX: on");
         pauseMenu.sfxOff = Toggle("SfxOff", go.transform, "SFX: off");
         pauseMenu.goalsPrefab = goalDisplayPrefab;
-        pauseMenu.goalsContainer = RoundPrefabs.Node("Goals", go.transform);
-        RoundPrefabs.ButtonNode("ResumeButton", go.transform, "Resume");
-        RoundPrefabs.ButtonNode("RestartButton", go.transform, "Restart");
-        RoundPrefabs.ButtonNode("HomeButton", go.transform, "Home");
+        pauseMenu.goalsContainer = Node("Goals", go.transform);
+        ButtonNode("ResumeButton", go.transform, "Resume");
+        ButtonNode("RestartButton", go.transform, "Restart");
+        ButtonNode("HomeButton", go.transform, "Home");
         go.SetActive(false);
         return pauseMenu;
     }
 
     private static GameObject Toggle(string name, Transform parent, string caption)
     {
-        GameObject go = RoundPrefabs.ButtonNode(name, parent, caption);
+        GameObject go = ButtonNode(name, parent, caption);
         go.SetActive(false);
         return go;
     }
@@ -222,7 +223,7 @@ public static class RoundScene
     /// </summary>
     private static TutorialScreens BuildTutorialScreens(Transform parent)
     {
-        GameObject go = RoundPrefabs.Node("TutorialScreens", parent);
+        GameObject go = Node("TutorialScreens", parent);
         TutorialScreens screens = go.AddComponent<TutorialScreens>();
         screens.swipeOverlay = Overlay("SwipeOverlay", go.transform, "Swipe in the direction of the arrow");
         screens.projectileOverlayA = Overlay("ProjectileOverlayA", go.transform, "Tap the screen to throw a batarang");
@@ -237,9 +238,9 @@ public static class RoundScene
 
     private static Animator Overlay(string name, Transform parent, string text)
     {
-        GameObject go = RoundPrefabs.Node(name, parent);
+        GameObject go = Node(name, parent);
         Animator animator = go.AddComponent<Animator>();
-        RoundPrefabs.Label("Text", go.transform, text);
+        Label("Text", go.transform, text);
         go.SetActive(false);
         return animator;
     }

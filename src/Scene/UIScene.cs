@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using static SceneNodes;
 
 /// <summary>
 /// The menus' part of the scene: the UI root with its cameras, screens, popups and overlays, the
@@ -15,7 +16,7 @@ public static class UIScene
     public static void RegisterPrefabs()
     {
         GameObject costumeSelectBackground = new GameObject("CostumeSelectBackground");
-        costumeSelectBackground.AddComponent<CostumeSelectBackground>().carousel = Child(costumeSelectBackground.transform, "Carousel");
+        costumeSelectBackground.AddComponent<CostumeSelectBackground>().carousel = Node("Carousel", costumeSelectBackground.transform);
         Resources.Register("UI/CostumeSelectBackground", costumeSelectBackground);
 
         GameObject eorBackground = new GameObject("EORBackground");
@@ -32,9 +33,9 @@ public static class UIScene
 
         GameObject promo = new GameObject("LegoPromo");
         promo.AddComponent<LegoMovieGamePromo>();
-        Label(promo.transform, "Header", "MORE GAMES", true);
-        MakeButton(promo.transform, "PromoButton", "GET IT NOW");
-        MakeButton(promo.transform, "BackButton", "BACK");
+        Label("Header", promo.transform, "MORE GAMES", true);
+        ButtonNode("PromoButton", promo.transform, "GET IT NOW", true);
+        ButtonNode("BackButton", promo.transform, "BACK", true);
         Resources.Register("UI/LegoPromo", promo);
     }
 
@@ -48,23 +49,23 @@ public static class UIScene
         LegoBatmanUI ui = root.AddComponent<LegoBatmanUI>();
 
         // Cameras: the rotating one is switched on by the model viewers.
-        GameObject rotatingCamera = Child(root.transform, "ModelViewerRotatingCamera", false);
+        GameObject rotatingCamera = Node("ModelViewerRotatingCamera", root.transform, false);
         ui.modelViewerRotatingCamera = rotatingCamera.AddComponent<Camera>();
-        ui.modelViewerUICamera = Child(root.transform, "ModelViewerUICamera").AddComponent<Camera>();
-        ui.uiCamera3D = Child(root.transform, "UICamera3D").AddComponent<Camera>();
+        ui.modelViewerUICamera = Node("ModelViewerUICamera", root.transform).AddComponent<Camera>();
+        ui.uiCamera3D = Node("UICamera3D", root.transform).AddComponent<Camera>();
 
         // Managers
-        UI3DBackgrounds backgrounds = Child(root.transform, "UI3DBackgrounds").AddComponent<UI3DBackgrounds>();
+        UI3DBackgrounds backgrounds = Node("UI3DBackgrounds", root.transform).AddComponent<UI3DBackgrounds>();
         backgrounds.costumeSelectBackgroundPrefabName = "CostumeSelectBackground";
         backgrounds.eorBackgroundPrefabName = "EORBackground";
         backgrounds.djBackgroundPrefabName = "DJModeBackground";
         backgrounds.cutsceneBackgroundPrefabName = "CutsceneBackground";
 
-        UISkyboxSwitcher skyboxes = Child(root.transform, "UISkyboxSwitcher").AddComponent<UISkyboxSwitcher>();
+        UISkyboxSwitcher skyboxes = Node("UISkyboxSwitcher", root.transform).AddComponent<UISkyboxSwitcher>();
         skyboxes.builderSkyboxPrefabName = "BuilderSkybox";
         skyboxes.toyviewerSkyboxPrefabName = "ToyViewerSkybox";
 
-        VideoDatabase videoDatabase = Child(root.transform, "VideoDatabase").AddComponent<VideoDatabase>();
+        VideoDatabase videoDatabase = Node("VideoDatabase", root.transform).AddComponent<VideoDatabase>();
         if (videoListUrl != null)
         {
             videoDatabase.databaseURL = videoListUrl;
@@ -75,7 +76,7 @@ public static class UIScene
             videoDatabase.localDatabase = Resources.Load<TextAsset>("VideoDatabase");
         }
 
-        Subtitles subtitles = Child(root.transform, "Subtitles").AddComponent<Subtitles>();
+        Subtitles subtitles = Node("Subtitles", root.transform).AddComponent<Subtitles>();
         subtitles.subtitlesData = new List<SubtitlesData>();
         subtitles.subtitlesData.Add(new SubtitlesData { videoID = "cave360", sourceFile = Resources.Load<TextAsset>("Subtitles") });
 
@@ -87,18 +88,18 @@ public static class UIScene
         title.settingsMenu = settings;
         ui.store = MenuScreens.BuildStore(root.transform);
         MenuScreens.BuildSceneObjects(root.transform);
-        ui.insertSubscreensAfter = Child(root.transform, "Subscreens");
+        ui.insertSubscreensAfter = Node("Subscreens", root.transform);
 
         // Overlays, in drawing order
-        GameObject coins = Child(root.transform, "CoinDisplay");
-        coins.AddComponent<CoinDisplay>().displayText = Label(coins.transform, "Text", "", false);
+        GameObject coins = Node("CoinDisplay", root.transform);
+        coins.AddComponent<CoinDisplay>().displayText = Label("Text", coins.transform, "", false);
 
         BuildDebugMenu(root.transform);
 
-        GameObject video360 = Child(root.transform, "Video360", false);
+        GameObject video360 = Node("Video360", root.transform, false);
         videoDatabase.video360Button = video360.AddComponent<Video360Button>();
-        subtitles.displayText = Label(video360.transform, "Subtitle", "", false);
-        MakeButton(video360.transform, "CloseButton", "BACK");
+        subtitles.displayText = Label("Subtitle", video360.transform, "", false);
+        ButtonNode("CloseButton", video360.transform, "BACK", true);
 
         ui.popupGeneric = BuildPopupGeneric(root.transform, "PopupGeneric");
         ui.popupYesNo = BuildPopupYesNo(root.transform);
@@ -107,12 +108,12 @@ public static class UIScene
         ui.popupAgeGate = BuildAgeGate(root.transform);
         settings.popupAgeGate = ui.popupAgeGate;
 
-        GameObject fade = Child(root.transform, "FullScreenFadeOut");
+        GameObject fade = Node("FullScreenFadeOut", root.transform);
         FullScreenFadeOut fadeOut = fade.AddComponent<FullScreenFadeOut>();
         fadeOut.canvasGroup = fade.AddComponent<CanvasGroup>();
         fadeOut.canvasGroup.alpha = 0.0f;
-        fadeOut.loadingIndicator = Child(fade.transform, "Loading", false);
-        Label(fadeOut.loadingIndicator.transform, "Text", "LOADING", true);
+        fadeOut.loadingIndicator = Node("Loading", fade.transform, false);
+        Label("Text", fadeOut.loadingIndicator.transform, "LOADING", true);
 
         return root;
     }
@@ -121,7 +122,7 @@ public static class UIScene
 
     static TitleScreen BuildTitleScreen(Transform parent)
     {
-        GameObject screen = Child(parent, "TitleScreen");
+        GameObject screen = Node("TitleScreen", parent);
         screen.AddComponent<Animator>();
         TitleScreen title = screen.AddComponent<TitleScreen>();
         title.builderPrefabName = "Builder";
@@ -131,29 +132,29 @@ public static class UIScene
         title.legoPromoPrefabName = "LegoPromo";
         title.toyViewerPrefabName = "ToyViewer";
 
-        MakeButton(screen.transform, "PlayButton", "PLAY");
-        GameObject store = MakeButton(screen.transform, "StoreButton", "STORE");
-        title.pushNotificationIcon_Store = Child(store.transform, "PushNotification", false);
-        Label(title.pushNotificationIcon_Store.transform, "Text", "!", false);
-        GameObject builder = MakeButton(screen.transform, "BuilderButton", "BUILDER");
-        title.pushNotificationIcon_Builder = Child(builder.transform, "PushNotification", false);
-        Label(title.pushNotificationIcon_Builder.transform, "Text", "!", false);
-        MakeButton(screen.transform, "VideosButton", "VIDEOS");
-        MakeButton(screen.transform, "ToysButton", "TOYS");
-        MakeButton(screen.transform, "SettingsButton", "SETTINGS");
+        ButtonNode("PlayButton", screen.transform, "PLAY", true);
+        GameObject store = ButtonNode("StoreButton", screen.transform, "STORE", true);
+        title.pushNotificationIcon_Store = Node("PushNotification", store.transform, false);
+        Label("Text", title.pushNotificationIcon_Store.transform, "!", false);
+        GameObject builder = ButtonNode("BuilderButton", screen.transform, "BUILDER", true);
+        title.pushNotificationIcon_Builder = Node("PushNotification", builder.transform, false);
+        Label("Text", title.pushNotificationIcon_Builder.transform, "!", false);
+        ButtonNode("VideosButton", screen.transform, "VIDEOS", true);
+        ButtonNode("ToysButton", screen.transform, "TOYS", true);
+        ButtonNode("SettingsButton", screen.transform, "SETTINGS", true);
 
         // Shown only to a player who answered the age gate as over age.
-        title.legoMovieGameButton = MakeButton(screen.transform, "PromoButton", "MORE GAMES");
+        title.legoMovieGameButton = ButtonNode("PromoButton", screen.transform, "MORE GAMES", true);
         title.legoMovieGameButton.SetActive(false);
         title.legoMovieGameButton.AddComponent<AgeGateButtonDisabler>();
 
-        GameObject featured = Child(screen.transform, "FeaturedVideo", false);
+        GameObject featured = Node("FeaturedVideo", screen.transform, false);
         featured.AddComponent<Button>();
         title.featuredVideoButton = featured;
         title.featuredVideoAnimator = featured.AddComponent<Animator>();
-        title.featuredVideoHeader = Label(featured.transform, "Header", "", false);
-        title.featuredVideoBody = Label(featured.transform, "Body", "", false);
-        title.featuredVideoThumbnail = Child(featured.transform, "Thumbnail").AddComponent<Image>();
+        title.featuredVideoHeader = Label("Header", featured.transform, "", false);
+        title.featuredVideoBody = Label("Body", featured.transform, "", false);
+        title.featuredVideoThumbnail = Node("Thumbnail", featured.transform).AddComponent<Image>();
         return title;
     }
 
@@ -161,29 +162,29 @@ public static class UIScene
 
     static SettingsMenu BuildSettings(Transform parent)
     {
-        GameObject screen = Child(parent, "SettingsMenu", false);
+        GameObject screen = Node("SettingsMenu", parent, false);
         SettingsMenu settings = screen.AddComponent<SettingsMenu>();
         screen.AddComponent<LocNotifier>();
-        Label(screen.transform, "Header", "SETTINGS", true);
+        Label("Header", screen.transform, "SETTINGS", true);
 
-        GameObject music = MakeButton(screen.transform, "MusicButton", "MUSIC");
-        settings.musicOn = Child(music.transform, "On");
-        Label(settings.musicOn.transform, "Text", "ON", false);
-        settings.musicOff = Child(music.transform, "Off", false);
-        Label(settings.musicOff.transform, "Text", "OFF", false);
+        GameObject music = ButtonNode("MusicButton", screen.transform, "MUSIC", true);
+        settings.musicOn = Node("On", music.transform);
+        Label("Text", settings.musicOn.transform, "ON", false);
+        settings.musicOff = Node("Off", music.transform, false);
+        Label("Text", settings.musicOff.transform, "OFF", false);
 
-        GameObject sfx = MakeButton(screen.transform, "SFXButton", "SFX");
-        settings.sfxOn = Child(sfx.transform, "On");
-        Label(settings.sfxOn.transform, "Text", "ON", false);
-        settings.sfxOff = Child(sfx.transform, "Off", false);
-        Label(settings.sfxOff.transform, "Text", "OFF", false);
+        GameObject sfx = ButtonNode("SFXButton", screen.transform, "SFX", true);
+        settings.sfxOn = Node("On", sfx.transform);
+        Label("Text", settings.sfxOn.transform, "ON", false);
+        settings.sfxOff = Node("Off", sfx.transform, false);
+        Label("Text", settings.sfxOff.transform, "OFF", false);
 
-        GameObject language = MakeButton(screen.transform, "LanguageButton", null);
-        settings.languageButtonText = Label(language.transform, "Label", "English", false);
+        GameObject language = ButtonNode("LanguageButton", screen.transform, null);
+        settings.languageButtonText = Label("Label", language.transform, "English", false);
 
-        settings.billingButton = MakeButton(screen.transform, "BillingButton", "Billing");
-        MakeButton(screen.transform, "AgeButton", "AGE");
-        MakeButton(screen.transform, "BackButton", "BACK");
+        settings.billingButton = ButtonNode("BillingButton", screen.transform, "Billing", true);
+        ButtonNode("AgeButton", screen.transform, "AGE", true);
+        ButtonNode("BackButton", screen.transform, "BACK", true);
         return settings;
     }
 
@@ -194,20 +195,20 @@ public static class UIScene
     /// </summary>
     static void BuildDebugMenu(Transform parent)
     {
-        GameObject menu = Child(parent, "DebugMenu");
+        GameObject menu = Node("DebugMenu", parent);
         DebugMenu debug = menu.AddComponent<DebugMenu>();
-        MakeButton(menu.transform, "ToggleButton", null);
-        debug.contentNode = Child(menu.transform, "Content", false);
+        ButtonNode("ToggleButton", menu.transform, null);
+        debug.contentNode = Node("Content", menu.transform, false);
 
         debug.gameButtons = new List<Button>();
         foreach (BossDatabase.Type boss in System.Enum.GetValues(typeof(BossDatabase.Type)))
         {
-            debug.gameButtons.Add(MakeButton(debug.contentNode.transform, "SkipTo" + boss, "Boss: " + boss).GetComponent<Button>());
+            debug.gameButtons.Add(ButtonNode("SkipTo" + boss, debug.contentNode.transform, "Boss: " + boss, true).GetComponent<Button>());
         }
         debug.frontendButtons = new List<Button>();
-        debug.frontendButtons.Add(MakeButton(debug.contentNode.transform, "AddCoins", "+1000 coins").GetComponent<Button>());
-        debug.frontendButtons.Add(MakeButton(debug.contentNode.transform, "ResetSave", "Reset save").GetComponent<Button>());
-        debug.frontendButtons.Add(MakeButton(debug.contentNode.transform, "UnlockEverything", "Unlock everything").GetComponent<Button>());
+        debug.frontendButtons.Add(ButtonNode("AddCoins", debug.contentNode.transform, "+1000 coins", true).GetComponent<Button>());
+        debug.frontendButtons.Add(ButtonNode("ResetSave", debug.contentNode.transform, "Reset save", true).GetComponent<Button>());
+        debug.frontendButtons.Add(ButtonNode("UnlockEverything", debug.contentNode.transform, "Unlock everything", true).GetComponent<Button>());
 
         // The round is built before the UI.
         foreach (GameObject sceneRoot in EngineHost.SceneRoots())
@@ -223,85 +224,47 @@ public static class UIScene
 
     static PopupGeneric BuildPopupGeneric(Transform parent, string name)
     {
-        GameObject popup = Child(parent, name, false);
+        GameObject popup = Node(name, parent, false);
         PopupGeneric generic = popup.AddComponent<PopupGeneric>();
         generic.animator = popup.AddComponent<Animator>();
-        generic.header = Label(popup.transform, "Header", "", false);
-        generic.body = Label(popup.transform, "Body", "", false);
-        MakeButton(popup.transform, "OKButton", "OK");
+        generic.header = Label("Header", popup.transform, "", false);
+        generic.body = Label("Body", popup.transform, "", false);
+        ButtonNode("OKButton", popup.transform, "OK", true);
         return generic;
     }
 
     static PopupGeneric BuildPopupYesNo(Transform parent)
     {
-        GameObject popup = Child(parent, "PopupYesNo", false);
+        GameObject popup = Node("PopupYesNo", parent, false);
         PopupGeneric yesNo = popup.AddComponent<PopupGeneric>();
         yesNo.animator = popup.AddComponent<Animator>();
-        yesNo.header = Label(popup.transform, "Header", "QUIT", true);
-        yesNo.body = Label(popup.transform, "Body", "Do you want to quit?", true);
-        MakeButton(popup.transform, "YesButton", "YES");
-        MakeButton(popup.transform, "NoButton", "NO");
+        yesNo.header = Label("Header", popup.transform, "QUIT", true);
+        yesNo.body = Label("Body", popup.transform, "Do you want to quit?", true);
+        ButtonNode("YesButton", popup.transform, "YES", true);
+        ButtonNode("NoButton", popup.transform, "NO", true);
         return yesNo;
     }
 
     static PopupNeedCoins BuildPopupNeedCoins(Transform parent, string name, string message)
     {
-        GameObject popup = Child(parent, name, false);
+        GameObject popup = Node(name, parent, false);
         PopupNeedCoins needCoins = popup.AddComponent<PopupNeedCoins>();
         needCoins.animator = popup.AddComponent<Animator>();
-        Label(popup.transform, "Body", message, true);
-        MakeButton(popup.transform, "OKButton", "OK");
+        Label("Body", popup.transform, message, true);
+        ButtonNode("OKButton", popup.transform, "OK", true);
         return needCoins;
     }
 
     static AgeGatePopup BuildAgeGate(Transform parent)
     {
-        GameObject popup = Child(parent, "PopupAgeGate", false);
+        GameObject popup = Node("PopupAgeGate", parent, false);
         AgeGatePopup ageGate = popup.AddComponent<AgeGatePopup>();
         ageGate.animator = popup.AddComponent<Animator>();
-        Label(popup.transform, "Body", "Are you a grown-up?", true);
-        MakeButton(popup.transform, "OverAgeButton", "YES");
-        MakeButton(popup.transform, "UnderAgeButton", "NO");
+        Label("Body", popup.transform, "Are you a grown-up?", true);
+        ButtonNode("OverAgeButton", popup.transform, "YES", true);
+        ButtonNode("UnderAgeButton", popup.transform, "NO", true);
         return ageGate;
     }
 
     //-----------------------------------------------------------------------------------
-
-    static GameObject Child(Transform parent, string name, bool active = true)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent, false);
-        child.SetActive(active);
-        return child;
-    }
-
-    /// <summary>
-    /// A text; a localised one translates its text as a key of the Game table.
-    /// </summary>
-    static Text Label(Transform parent, string name, string text, bool localised)
-    {
-        GameObject label = Child(parent, name);
-        Text component = label.AddComponent<Text>();
-        component.text = text;
-        if (localised)
-        {
-            label.AddComponent<UILocTextLabel>();
-        }
-        return component;
-    }
-
-    /// <summary>
-    /// A button with a localised label, or none when label is null.
-    /// </summary>
-    static GameObject MakeButton(Transform parent, string name, string label)
-    {
-        GameObject button = Child(parent, name);
-        button.AddComponent<Button>();
-        button.AddComponent<Image>();
-        if (label != null)
-        {
-            Label(button.transform, "Label", label, true);
-        }
-        return button;
-    }
 }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Full-screen black fade used around screen changes. Show fades to black and Hide fades back,
-/// each calling back once the fade is done.
+/// each calling back once the fade is done; the static calls need the scene's one instance.
 /// </summary>
 public class FullScreenFadeOut : MonoBehaviour
 {
@@ -29,15 +29,10 @@ public class FullScreenFadeOut : MonoBehaviour
     }
 
     /// <summary>
-    /// Fades to black, then calls back. With no fade in the scene the callback runs at once.
+    /// Fades to black, then calls back.
     /// </summary>
     public static void Show(FadeOutCallback callback)
     {
-        if (instance == null)
-        {
-            if (callback != null) callback();
-            return;
-        }
         instance.loadingIndicator.SetActive(false);
         instance.StartFade(1.0f, callback);
     }
@@ -47,11 +42,6 @@ public class FullScreenFadeOut : MonoBehaviour
     /// </summary>
     public static void ShowLoading(FadeOutCallback callback)
     {
-        if (instance == null)
-        {
-            if (callback != null) callback();
-            return;
-        }
         instance.loadingIndicator.SetActive(true);
         instance.StartFade(1.0f, callback);
     }
@@ -61,11 +51,6 @@ public class FullScreenFadeOut : MonoBehaviour
     /// </summary>
     public static void Hide(FadeOutCallback callback)
     {
-        if (instance == null)
-        {
-            if (callback != null) callback();
-            return;
-        }
         instance.StartFade(0.0f, callback);
     }
 

@@ -194,6 +194,7 @@ public class RoundTests
         Assert.Contains("audio: SetCategoryVolume Music 0", printed);
         Assert.Contains("audio: SetCategoryVolume SFX 0", printed);
         Assert.Contains("save_music_muted\t1", File.ReadAllText(game.saveFile));
+        Assert.Contains("PauseMenu/SfxOff/Label: SFX: off", game.Shown("PauseMenu"));
 
         game.Do("call PauseMenu.ResumeButtonPressed", "wait 1");
         Assert.Contains("audio: UnpauseAll", game.Printed());

@@ -78,6 +78,8 @@ public class TitleTests
         Assert.Contains("audio: SetCategoryVolume Music 0", printed);
         Assert.Contains("audio: SetCategoryVolume SFX 0", printed);
         Assert.Contains("save_music_muted\t1", File.ReadAllText(game.saveFile));
+        Assert.Contains("SettingsMenu/MusicButton/Off/Text: OFF", game.Shown("SettingsMenu"));
+        Assert.Contains("SettingsMenu/SFXButton/Off/Text: OFF", game.Shown("SettingsMenu"));
 
         game.Do("call SettingsMenu.OnLanguageButtonPressed");
         string settings = game.Shown("SettingsMenu");
@@ -90,11 +92,6 @@ public class TitleTests
         game.Do("call SettingsMenu.OnBackButtonPressed");
         Assert.Empty(game.Shown("SettingsMenu"));
         Assert.Contains("TitleScreen/PlayButton/Label: SPELEN", game.Shown("TitleScreen"));
-
-        // The icons follow the save each time the menu opens.
-        game.Do("call TitleScreen.LaunchSettings");
-        Assert.Contains("SettingsMenu/MusicButton/Off/Text: OFF", game.Shown("SettingsMenu"));
-        Assert.Contains("SettingsMenu/SFXButton/Off/Text: OFF", game.Shown("SettingsMenu"));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -49,6 +50,21 @@ public class Game : IDisposable
     public string Shown(string name = null)
     {
         return string.Join("\n", host.Show(name));
+    }
+
+    /// <summary>
+    /// The video list and its thumbnails load in the background, in real time: frames run until
+    /// they are in, then one more for the screens to see it.
+    /// </summary>
+    public void WaitForVideoList()
+    {
+        for (int i = 0; i < 500 && !VideoDatabase.IsInitialised(); ++i)
+        {
+            Thread.Sleep(10);
+            Do("wait 0.1");
+        }
+        Assert.True(VideoDatabase.IsInitialised());
+        Do("wait 0.1");
     }
 
     public T Active<T>(int index = 0) where T : Component

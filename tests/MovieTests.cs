@@ -95,22 +95,9 @@ public class MovieTests
         return server;
     }
 
-    /// <summary>
-    /// Runs frames, in real time too, until the video list and its thumbnails have loaded.
-    /// </summary>
-    static void WaitForVideoList(Game game)
-    {
-        for (int i = 0; i < 500 && !VideoDatabase.IsInitialised(); ++i)
-        {
-            Thread.Sleep(10);
-            game.Do("wait 0.1");
-        }
-        Assert.True(VideoDatabase.IsInitialised());
-    }
-
     static void OpenVideoMenu(Game game)
     {
-        WaitForVideoList(game);
+        game.WaitForVideoList();
         game.Do("call TitleScreen.LaunchMovieMenu", "call MovieMenu.LaunchVideoMenu", "call MovieMenu.MoviesPopupOKPressed");
     }
 
@@ -136,7 +123,7 @@ public class MovieTests
     public void MovieMenuOpensBiographiesVideosAndLinks()
     {
         using var game = new Game();
-        WaitForVideoList(game);
+        game.WaitForVideoList();
         game.Do("call TitleScreen.LaunchMovieMenu");
         Assert.Contains("TicketsButton/Label: On Digital HD & Blu-ray™ now", game.Shown());
         Assert.True(game.Active<MovieMenu>().videoButtonButton.interactable);
@@ -172,7 +159,7 @@ public class MovieTests
     {
         using var server = VideoServer();
         using var game = new Game(videoListUrl: server.url + "videos.csv");
-        WaitForVideoList(game);
+        game.WaitForVideoList();
         game.Do("call AgeGatePopup.OnOverAgePressed", "wait 0.1");
         string shown = game.Shown("FeaturedVideo");
         Assert.Contains("Header: Trailer 3", shown);
@@ -260,13 +247,13 @@ public class MovieTests
             Assert.False(menu.videoButtonButton.interactable);
             Assert.Equal(0.3f, menu.videoButtonCanvasGroup.alpha);
             server.gate.SetResult(true);
-            WaitForVideoList(game);
+            game.WaitForVideoList();
             Assert.True(menu.videoButtonButton.interactable);
             Assert.Equal(1f, menu.videoButtonCanvasGroup.alpha);
         }
         using (var game = new Game(offline: true))
         {
-            WaitForVideoList(game);
+            game.WaitForVideoList();
             game.Do("call TitleScreen.LaunchMovieMenu");
             Assert.False(game.Active<MovieMenu>().videoButtonButton.interactable);
         }
@@ -276,7 +263,7 @@ public class MovieTests
     public void StreamingConsentIsAskedOnceAndCancelKeepsTheMenu()
     {
         using var game = new Game();
-        WaitForVideoList(game);
+        game.WaitForVideoList();
         game.Do("call TitleScreen.LaunchMovieMenu", "call MovieMenu.LaunchVideoMenu", "call MovieMenu.MoviesPopupCancelPressed");
         Assert.DoesNotContain("MoviesPopup", game.Shown());
         Assert.Empty(Host.ActiveComponents().OfType<VideoMenu>());

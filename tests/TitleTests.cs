@@ -11,18 +11,6 @@ public class TitleTests
 {
     const string OverAge = "call AgeGatePopup.OnOverAgePressed";
 
-    /// <summary>
-    /// The list and thumbnails load in the background, in real time: frames run until they are in.
-    /// </summary>
-    static void WaitForVideoList(Game game)
-    {
-        for (int i = 0; i < 500 && !VideoDatabase.IsInitialised(); i++)
-        {
-            Thread.Sleep(10);
-            game.Do("wait 0.1");
-        }
-    }
-
     [Fact]
     public void StartShowsTitleMusicAndFeaturedVideo()
     {
@@ -35,7 +23,7 @@ public class TitleTests
         Assert.Contains("UI/TitleScreen/PlayButton/Label: PLAY", game.Shown("TitleScreen"));
         Assert.DoesNotContain("PushNotification", game.Shown("TitleScreen"));
 
-        WaitForVideoList(game);
+        game.WaitForVideoList();
         File.Delete(list);
         game.Do(OverAge);
         string title = game.Shown("TitleScreen");
@@ -141,7 +129,7 @@ public class TitleTests
     public void PopupsShowAndHideWhenTheirOutAnimationEnds()
     {
         using var game = new Game(offline: true);
-        WaitForVideoList(game);
+        game.WaitForVideoList();
         game.Do(OverAge, "call AgeGatePopup.HideAnimationComplete", "call TitleScreen.OnFeaturedButtonPressed");
         Assert.Contains("PopupInternet/Body: No internet connection", game.Shown("PopupInternet"));
         game.Do("call PopupNeedCoins.Hide");
@@ -170,12 +158,12 @@ public class TitleTests
     {
         using (var offline = new Game(offline: true))
         {
-            WaitForVideoList(offline);
+            offline.WaitForVideoList();
             offline.Do(OverAge);
             Assert.DoesNotContain("FeaturedVideo", offline.Shown("TitleScreen"));
         }
         using var game = new Game();
-        WaitForVideoList(game);
+        game.WaitForVideoList();
         game.Do("call AgeGatePopup.OnUnderAgePressed");
         Assert.DoesNotContain("FeaturedVideo", game.Shown("TitleScreen"));
         PlayerSaveData.AllowVideoStreaming(true);

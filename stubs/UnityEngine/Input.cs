@@ -44,11 +44,6 @@ namespace UnityEngine
             return button == 0 && touches.Length > 0 && touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled;
         }
 
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && touches.Length > 0 && (touches[0].phase == TouchPhase.Ended || touches[0].phase == TouchPhase.Canceled);
-        }
-
         internal static void Set(Touch[] frameTouches, KeyCode[] frameKeys)
         {
             pendingTouches = frameTouches ?? new Touch[0];

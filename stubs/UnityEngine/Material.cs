@@ -24,12 +24,6 @@ namespace UnityEngine
             scales = new Dictionary<string, Vector2>(source.scales);
         }
 
-        public Texture mainTexture
-        {
-            get { return GetTexture(MainTex); }
-            set { SetTexture(MainTex, value); }
-        }
-
         /// <summary>True for _MainTex and for any property set on this material.</summary>
         public bool HasProperty(string name)
         {

@@ -18,12 +18,6 @@ namespace UnityEngine
             return values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            object value;
-            return values.TryGetValue(key, out value) && value is float ? (float)value : defaultValue;
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             object value;
@@ -32,7 +26,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Set(key, value); }
 
-        public static void SetFloat(string key, float value) { Set(key, value); }
 
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 

@@ -155,35 +155,6 @@ namespace UnityEngine
 
         public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-        /// <summary>Spherical interpolation from a to b by t clamped to 0..1, the short way round.</summary>
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            double cos = Dot(a, b);
-            double bx = b.x, by = b.y, bz = b.z, bw = b.w;
-            if (cos < 0)
-            {
-                cos = -cos;
-                bx = -bx; by = -by; bz = -bz; bw = -bw;
-            }
-            double ka, kb;
-            if (cos > 0.9995)
-            {
-                ka = 1 - t;
-                kb = t;
-            }
-            else
-            {
-                double theta = Math.Acos(cos);
-                double sin = Math.Sin(theta);
-                ka = Math.Sin((1 - t) * theta) / sin;
-                kb = Math.Sin(t * theta) / sin;
-            }
-            double qx = a.x * ka + bx * kb, qy = a.y * ka + by * kb, qz = a.z * ka + bz * kb, qw = a.w * ka + bw * kb;
-            double n = Math.Sqrt(qx * qx + qy * qy + qz * qz + qw * qw);
-            return new Quaternion((float)(qx / n), (float)(qy / n), (float)(qz / n), (float)(qw / n));
-        }
-
         public static Quaternion Inverse(Quaternion rotation)
         {
             float n = Dot(rotation, rotation);

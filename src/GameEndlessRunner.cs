@@ -158,6 +158,7 @@ public class GameEndlessRunner : MonoBehaviour
         int firstDifficulty = !PlayerSaveData.HasTutorialBeenDisplayed()? 0 : 1;
 
         player.Initialise(firstDifficulty == 0);
+        track.InitialiseEnvironmentOrder();
         track.Initialise (player, firstDifficulty);
         track.CreateTrack (true);
         hud.Launch(player);
@@ -535,10 +536,12 @@ public class GameEndlessRunner : MonoBehaviour
 
         // pre-configure track
         track.gameObject.SetActive(true);
-		track.Initialise(player, trackDifficultyAfterCutscene);
-        // The area index must advance after Initialise, which resets it, and before CreateTrack
-        // and InitialiseEnvironment so both use the new area.
+        // The area index must advance before CreateTrack and InitialiseEnvironment so both use the
+        // new area.
         track.IncrementAreaIndex();
+
+        
+		track.Initialise(player, trackDifficultyAfterCutscene);
 		track.CreateTrack(false);
 
 		//reset hud

@@ -121,8 +121,7 @@ public class Track : MonoBehaviour
         currentDifficulty = db.GetData(initialDifficultyIndex);
 
         currentDifficultyIndex = initialDifficultyIndex;
-
-        InitialiseEnvironmentOrder();
+        chunksLoadedForCurrentDifficulty = 0;
 
         interactionPoints = new LinkedList<TrackInteractionPoint>();
 

@@ -358,9 +358,16 @@ public class BossTests
         using var round = new Round();
         round.runner.track.debugDontSpawnObstacles = true;
         round.throws = false;
+        // The Joker beaten first and fifth, the three between told to the runner as a boss tells
+        // it: a skip and a defeat each move on an area, and a round's order has eight.
         for (int boss = 0; boss < 5; ++boss)
         {
             Assert.DoesNotContain("save_random_boss_order", File.ReadAllText(round.game.saveFile));
+            if (boss % 4 != 0)
+            {
+                round.game.Do("call GameEndlessRunner.OnBossDefeated");
+                continue;
+            }
             round.SkipTo(3);
             Assert.True(round.Beat());
             round.Play(8.0f);

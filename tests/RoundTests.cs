@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -149,25 +150,27 @@ public class RoundTests
         // Restart goes to the costume select, and from it to a new round, whose goals include DJ mode.
         game.Do("call EOR.Restart", "wait 0.5");
         Assert.NotNull(game.Active<CostumeSelect>());
-        // The track's counts carried over leave a single cruise chunk: the jump obstacle at 54 m kills.
-        game.Do("call CostumeSelect.LaunchVehicleSelect", "call Builder.LaunchGame", "wait 6.5");
+        // It starts with its two cruise chunks again: the jump obstacle at 94 m kills.
+        game.Do("call CostumeSelect.LaunchVehicleSelect", "call Builder.LaunchGame");
+        Assert.Equal(2, game.Active<GameEndlessRunner>().track.trackPieces.Count(piece => piece.chunk.name == "1_Cruise(Clone)"));
+        game.Do("wait 9.5");
         Assert.False(player.alive);
         game.Do(Tap, Tap, Tap, Tap, Tap, Tap, "wait 0.5");
         Assert.Contains("[GoalDatabase] complete: CompleteDJ", game.Printed());
         Assert.True(player.alive);
         Assert.True(player.IsUsingPowerUp(PowerUpType.Invincibility));
         // Back on the track where it fell, running on.
-        Assert.Contains("HUD/Distance: 63m", game.Shown("HUD"));
+        Assert.Contains("HUD/Distance: 103m", game.Shown("HUD"));
 
         // Past the flashing, the second death goes straight to the end of round; its store button
         // comes back to it.
         game.Do("wait 6");
         Assert.Empty(game.Shown("DJMode"));
-        Assert.Contains("EOR/Distance: 94m", game.Shown("EOR"));
+        Assert.Contains("EOR/Distance: 134m", game.Shown("EOR"));
         game.Do("call EOR.Store");
         Assert.Empty(game.Shown("EOR"));
         game.Do("call StoreScreen.OnBackButtonPressed");
-        Assert.Contains("EOR/Distance: 94m", game.Shown("EOR"));
+        Assert.Contains("EOR/Distance: 134m", game.Shown("EOR"));
         game.Do("call EOR.Quit", "wait 0.5");
         Assert.Empty(game.Shown("Round"));
         Assert.Contains("TitleScreen/PlayButton", game.Shown("TitleScreen"));
@@ -398,15 +401,34 @@ public class RoundTests
     }
 
     [Fact]
-    public void TrackUsesEveryKitAndChunkAndGoesToTheNextAreaAfterABoss()
+    public void TrackUsesEveryKitAndChunkAndGoesThroughTheAreaOrderBossAfterBoss()
     {
         using var game = RoundWithoutTutorial();
-        Track track = game.Active<GameEndlessRunner>().track;
+        GameEndlessRunner runner = game.Active<GameEndlessRunner>();
+        Track track = runner.track;
+        track.debugDontSpawnObstacles = true;
+        game.Do("swipe right");
         // The last of the chunks' two kits is chosen too.
         Assert.Contains(track.trackPieces, piece => piece.kit.name.StartsWith("Kit_Arches"));
 
-        // The first boss beaten: the runner is told as the boss tells it.
-        game.Do("call DebugMenu.SkipToBoss 0", "wait 8", "call GameEndlessRunner.OnBossDefeated", "call GameEndlessRunner.OnBossDestroyed true", "wait 4");
+        // Two bosses of the round beaten, the runner told as each boss tells it.
+        var areas = new List<TrackArea> { track.CurrentArea() };
+        for (int boss = 0; boss < 2; ++boss)
+        {
+            for (int i = 0; i < 600 && runner.currentBoss == null; ++i)
+            {
+                game.Do("wait 0.1");
+            }
+            game.Do("call GameEndlessRunner.OnBossDefeated", "call GameEndlessRunner.OnBossDestroyed true", "wait 4");
+            areas.Add(track.CurrentArea());
+            if (boss == 0)
+            {
+                // Medium picks its chunks at random: its last one comes up.
+                Assert.Contains(track.trackPieces, piece => piece.chunk.name == "Obstacles_Grapple(Clone)");
+            }
+        }
+        // Entries 0, 1 and 2 of the order the launch drew for this seed, no area twice in a row.
+        Assert.Equal(new[] { TrackArea.Arkham, TrackArea.Batcave, TrackArea.Rooftops }, areas);
         // Every kit given back is pooled under the prefab it was taken for.
         Transform pool = game.Active<TrackKitPool>().transform;
         Assert.NotEqual(0, pool.childCount);
@@ -414,9 +436,5 @@ public class RoundTests
         {
             Assert.All(holder.Cast<Transform>(), kit => Assert.Equal(holder.name.Replace("TrackKitPool_", "") + "(Clone)", kit.name));
         }
-        // The second area of the ordering drawn anew; its first is Batcave.
-        Assert.Equal(TrackArea.Arkham, track.CurrentArea());
-        // Medium picks its chunks at random: its last one comes up.
-        Assert.Contains(track.trackPieces, piece => piece.chunk.name == "Obstacles_Grapple(Clone)");
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -53,18 +52,12 @@ public class Game : IDisposable
     }
 
     /// <summary>
-    /// The video list and its thumbnails load in the background, in real time: frames run until
-    /// they are in, then one more for the screens to see it.
+    /// The video list and its thumbnails are in a few frames after the start.
     /// </summary>
     public void WaitForVideoList()
     {
-        for (int i = 0; i < 500 && !VideoDatabase.IsInitialised(); ++i)
-        {
-            Thread.Sleep(10);
-            Do("wait 0.1");
-        }
-        Assert.True(VideoDatabase.IsInitialised());
         Do("wait 0.1");
+        Assert.True(VideoDatabase.IsInitialised());
     }
 
     public T Active<T>(int index = 0) where T : Component

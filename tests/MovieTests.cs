@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
@@ -15,26 +14,20 @@ using Xunit;
 public class MovieTests
 {
     /// <summary>
-    /// A small HTTP server on a free loopback port serving the files added to it; with a gate,
-    /// nothing is answered until the gate opens.
+    /// A small HTTP server on a free loopback port serving the files added to it.
     /// </summary>
     sealed class Server : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
         readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
-        public readonly TaskCompletionSource<bool> gate = new TaskCompletionSource<bool>();
         public readonly string url;
 
-        public Server(bool gated = false)
+        public Server()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
             probe.Stop();
-            if (!gated)
-            {
-                gate.SetResult(true);
-            }
             listener.Prefixes.Add(url);
             listener.Start();
             Task.Run(Serve);
@@ -52,7 +45,6 @@ public class MovieTests
                 HttpListenerContext context;
                 try { context = await listener.GetContextAsync(); }
                 catch (Exception) { return; }
-                await gate.Task;
                 byte[] body;
                 if (files.TryGetValue(context.Request.Url.AbsolutePath.TrimStart('/'), out body))
                 {
@@ -76,9 +68,9 @@ public class MovieTests
     /// A server with a video list: a featured video, a 360 one hidden in the Netherlands, a toy
     /// video with a Dutch link and one for France only; thumbnails are served too.
     /// </summary>
-    static Server VideoServer(bool gated = false)
+    static Server VideoServer()
     {
-        var server = new Server(gated);
+        var server = new Server();
         string u = server.url;
         server.Add("videos.csv", Encoding.UTF8.GetBytes(
             "# guid,sku,header,description,reward,new,360,video,thumb\n" +
@@ -239,15 +231,19 @@ public class MovieTests
     [Fact]
     public void VideoButtonIsDimmedOfflineOrBeforeTheListLoads()
     {
-        using (var server = VideoServer(gated: true))
+        // A list that nothing serves never loads.
+        using (var server = new Server())
         using (var game = new Game(videoListUrl: server.url + "videos.csv"))
         {
             game.Do("call TitleScreen.LaunchMovieMenu");
             MovieMenu menu = game.Active<MovieMenu>();
             Assert.False(menu.videoButtonButton.interactable);
             Assert.Equal(0.3f, menu.videoButtonCanvasGroup.alpha);
-            server.gate.SetResult(true);
-            game.WaitForVideoList();
+        }
+        using (var game = new Game())
+        {
+            game.Do("call TitleScreen.LaunchMovieMenu");
+            MovieMenu menu = game.Active<MovieMenu>();
             Assert.True(menu.videoButtonButton.interactable);
             Assert.Equal(1f, menu.videoButtonCanvasGroup.alpha);
         }

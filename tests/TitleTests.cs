@@ -1,5 +1,4 @@
 using System.IO;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -14,17 +13,12 @@ public class TitleTests
     [Fact]
     public void StartShowsTitleMusicAndFeaturedVideo()
     {
-        // The list in Resources with its thumbnail paths made absolute, as a server would give them.
-        string list = Path.GetTempFileName();
-        File.WriteAllText(list, File.ReadAllText(Path.Combine(EngineHost.resourcesFolder, "VideoDatabase.csv"))
-            .Replace("src/Resources/", EngineHost.resourcesFolder + "/"));
-        using var game = new Game(videoListUrl: list);
+        using var game = new Game();
         Assert.Contains("audio: Play LBM_Music_MainMenu", game.Printed());
         Assert.Contains("UI/TitleScreen/PlayButton/Label: PLAY", game.Shown("TitleScreen"));
         Assert.DoesNotContain("PushNotification", game.Shown("TitleScreen"));
 
         game.WaitForVideoList();
-        File.Delete(list);
         game.Do(OverAge);
         string title = game.Shown("TitleScreen");
         Assert.Contains("FeaturedVideo/Header: Trailer 1", title);

@@ -1,10 +1,10 @@
 // Stand-in for the Unity engine: UnityEngine.WWW. Fetches http(s) URLs with HttpClient, and file
-// paths or file:// URLs from disk, in the background; a coroutine that yields it waits until isDone.
+// paths (a relative one from the Resources folder) or file:// URLs from disk, when it is made, so
+// it is done by the next frame however fast frames run.
 using System;
 using System.IO;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient();
 
-        readonly Task task;
         byte[] data;
         string failure;
 
@@ -24,16 +23,15 @@ namespace UnityEngine
                 if (EngineHost.offline)
                 {
                     failure = "Cannot connect to destination host: offline";
-                    task = Task.CompletedTask;
                 }
                 else
                 {
-                    task = Task.Run(Fetch);
+                    Fetch();
                 }
             }
             else
             {
-                task = Task.Run(ReadFile);
+                ReadFile();
             }
         }
 
@@ -41,18 +39,18 @@ namespace UnityEngine
 
         public bool isDone
         {
-            get { return task.IsCompleted; }
+            get { return true; }
         }
 
         /// <summary>Null on success, else what went wrong.</summary>
         public string error
         {
-            get { return isDone ? failure : null; }
+            get { return failure; }
         }
 
         public byte[] bytes
         {
-            get { return isDone && data != null ? data : new byte[0]; }
+            get { return data ?? new byte[0]; }
         }
 
         public string text
@@ -85,17 +83,19 @@ namespace UnityEngine
             data = null;
         }
 
-        async Task Fetch()
+        void Fetch()
         {
             try
             {
-                using (HttpResponseMessage response = await client.GetAsync(url))
+                using (HttpResponseMessage response = client.Send(new HttpRequestMessage(HttpMethod.Get, url)))
+                using (var body = new MemoryStream())
                 {
                     if (!response.IsSuccessStatusCode)
                     {
                         failure = (int)response.StatusCode + " " + response.ReasonPhrase;
                     }
-                    data = await response.Content.ReadAsByteArrayAsync();
+                    response.Content.ReadAsStream().CopyTo(body);
+                    data = body.ToArray();
                 }
             }
             catch (Exception e)
@@ -114,7 +114,7 @@ namespace UnityEngine
             }
             try
             {
-                data = File.ReadAllBytes(path);
+                data = File.ReadAllBytes(Path.Combine(EngineHost.resourcesFolder, path));
             }
             catch (Exception e)
             {

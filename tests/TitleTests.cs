@@ -94,6 +94,22 @@ public class TitleTests
     }
 
     [Fact]
+    public void PhonesBackKeyAsksToQuitOnTheTitleAndLeavesTheSettings()
+    {
+        using var game = new Game();
+        game.Do(OverAge, "call AgeGatePopup.HideAnimationComplete", "key Escape");
+        Assert.Contains("UI/PopupYesNo/Body: Do you want to quit?", game.Shown("PopupYesNo"));
+        game.Do("call PopupGeneric.OnNoPressed", "call PopupGeneric.HideAnimationComplete");
+        Assert.Empty(game.Shown("PopupYesNo"));
+
+        game.Do("call TitleScreen.LaunchSettings", "key Escape");
+        Assert.Empty(game.Shown("SettingsMenu"));
+        Assert.Empty(game.Shown("PopupYesNo"));
+        game.Do("key Escape", "call PopupGeneric.OnYesPressed");
+        Assert.True(EngineHost.quitRequested);
+    }
+
+    [Fact]
     public void DebugMenuAndKeysChangeTheSave()
     {
         using var game = new Game();

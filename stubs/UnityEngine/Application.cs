@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine: UnityEngine.Application. A desktop player; online unless the host
-// says offline; Quit ends the host loop.
+// Stand-in for the Unity engine: UnityEngine.Application. An Android phone, the one the game is
+// made for (so Escape is the phone's back key); online unless the host says offline; Quit ends the
+// host loop.
 using System;
 
 namespace UnityEngine
@@ -8,7 +9,7 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform
         {
-            get { return RuntimePlatform.WindowsPlayer; }
+            get { return RuntimePlatform.Android; }
         }
 
         public static NetworkReachability internetReachability

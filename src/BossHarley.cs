@@ -299,10 +299,10 @@ public class BossHarley : MonoBehaviour, BossInterface
     }
 
     /// <summary>
-    /// The lane is ignored; only the shield state decides whether the boss can be attacked.
+    /// The lane is ignored; the boss can be attacked while her shield is down, until she is beaten.
     /// </summary>
     public bool CanBeAttacked(int playerLane) {
-        return !shield.activeInHierarchy;
+        return !shield.activeInHierarchy && state != State.Dead;
     }
 
     public void OnBecomeProjectileTarget() {

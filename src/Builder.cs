@@ -208,8 +208,8 @@ public class Builder : MonoBehaviour
 	// Returning from the store screen
 	public void ReturnFromStore()
 	{
-		// Coin display and other state are left as they were when the store opened; only this
-		// screen is reactivated.
+		// The store's back hid the coin display; other state is left as it was when the store opened.
+		CoinDisplay.Show();
 		gameObject.SetActive(true);
 	}
 

@@ -115,6 +115,7 @@ public class Subtitles : MonoBehaviour
 	public static void Stop()
 	{
 		instance.current = null;
+		instance.SetCurrentDisplayData(string.Empty, Color.white);
 	}
 
 	public static string CurrentDisplayData()

@@ -522,6 +522,28 @@ public class BossTests
     }
 
     [Fact]
+    public void BeatenHarleyCannotBeHitAgainSoTheOrderGoesOnToIvy()
+    {
+        using var round = new Round();
+        round.runner.track.debugDontSpawnObstacles = true;
+        round.throws = false;
+        round.SkipTo(4);
+        // One batarang a taunt, so the last hit lands while her shield is down.
+        Assert.True(round.Until(() =>
+        {
+            if (!Host.ActiveComponents().OfType<Projectile>().Any())
+            {
+                round.Hunt();
+            }
+            return round.Boss().CurrentHealthPercentage() <= 0.0f;
+        }, 90.0f));
+        Assert.False(round.Boss().CanBeAttacked(1));
+        Assert.True(round.Beat());
+        Assert.True(round.Until(() => round.boss != null, 60.0f));
+        Assert.Equal(BossDatabase.Type.PoisonIvy, round.runner.currentBossType);
+    }
+
+    [Fact]
     public void PenguinThrowsCoinsOnlyOnceHisMinionQuotaIsUsedUp()
     {
         using var round = new Round();

@@ -222,6 +222,7 @@ public class MenuTests
         Assert.False(Shows<Builder>());
         game.Do("call StoreScreen.OnBackButtonPressed");
         Assert.True(Shows<Builder>());
+        Assert.Equal("UI/CoinDisplay/Text: 0", Coins(game));
 
         game.Do("call Builder.LaunchGame", "wait 1");
         Assert.True(Shows<GameEndlessRunner>());

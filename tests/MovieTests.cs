@@ -176,15 +176,22 @@ public class MovieTests
     [Fact]
     public void SubtitlesShowInTheLanguageAndColourThenClear()
     {
-        using var game = new Game();
+        // The cave's 360 video, which has subtitles, and one that has none.
+        string list = System.IO.Path.GetTempFileName();
+        System.IO.File.WriteAllText(list, "cave360,,Cave,,0,0,1,cave.mp4,-\nroof360,,Roof,,0,0,1,roof.mp4,-\n");
+        using var game = new Game(videoListUrl: list);
         NextLanguage(game, 2);
         OpenVideoMenu(game);
-        game.Do("call VideoMenu.PlayVideo 1", "wait 1");
+        game.Do("call VideoMenu.PlayVideo 0", "wait 1");
         Assert.Equal("UI/Video360/Subtitle: Bienvenue dans la grotte.", game.Shown("Subtitle"));
         game.Do("wait 4");
         Assert.Equal("UI/Video360/Subtitle: Regardez en haut !", game.Shown("Subtitle"));
         Assert.Equal(new Color(1f, 1f, 0f, 1f), Subtitles.CurrentDisplayColour());
         game.Do("wait 4.5");
+        Assert.Equal("UI/Video360/Subtitle: ", game.Shown("Subtitle"));
+
+        // Closed in the middle of a line, the next video has none of it.
+        game.Do("wait 1", "call VideoMenu.PlayVideo 0", "wait 1", "call Video360Button.Close", "call VideoMenu.PlayVideo 1", "wait 1");
         Assert.Equal("UI/Video360/Subtitle: ", game.Shown("Subtitle"));
     }
 

@@ -1,5 +1,5 @@
 /// <summary>
-/// One boss as read from the boss table: what the HUD shows when the boss arrives.
+/// One boss as read from the boss table: the name the goals show, and its prefab.
 /// </summary>
 public class BossData
 {

@@ -1,7 +1,7 @@
 /// <summary>
 /// Keeps which environment (lighting and scenery set) is in force: a track area's while
-/// running, a menu screen's in the interface. There is no renderer to apply it to, so the
-/// environment is the state callers and tests read.
+/// running, a menu screen's in the interface. There is no renderer to apply it to: it is only
+/// kept.
 /// </summary>
 public static class EnvironmentDatabase
 {

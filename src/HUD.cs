@@ -24,7 +24,6 @@ public class HUD : MonoBehaviour
     public Animator bossHealthAnimator;
 
     private Player player;
-    private bool vehicleActivationEnabled;
 
     //-----------------------------------------------------------------------------------
 
@@ -124,7 +123,6 @@ public class HUD : MonoBehaviour
 
     public void ActivateVehicle(bool enable)
     {
-        vehicleActivationEnabled = enable;
         vehicleButton.SetActive(enable);
     }
 
@@ -145,7 +143,8 @@ public class HUD : MonoBehaviour
 
     public void OnVehicleButtonPressed()
     {
-        if (!vehicleActivationEnabled)
+        // A hidden button cannot be pressed.
+        if (!vehicleButton.activeSelf)
         {
             return;
         }

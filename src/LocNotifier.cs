@@ -15,12 +15,9 @@ public class LocNotifier : MonoBehaviour
     /// </summary>
     public void RefreshAllLocalizedText()
     {
-        foreach (GameObject root in UnityEngine.EngineHost.SceneRoots())
+        foreach (UILocTextLabel label in Resources.FindObjectsOfTypeAll<UILocTextLabel>())
         {
-            foreach (UILocTextLabel label in root.GetComponentsInChildren<UILocTextLabel>(true))
-            {
-                label.RefreshText();
-            }
+            label.RefreshText();
         }
     }
 }

@@ -125,8 +125,8 @@ public class PauseMenu : MonoBehaviour
         AudioController.SetCategoryVolume("VO", mute ? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("UI", mute ? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("Pickups", mute ? 0.0f : 1.0f);
-        sfxOn.SetActive(!mute);
-        sfxOff.SetActive(mute);
+        sfxOn.SetActive(!PlayerSaveData.IsSFXMuted());
+        sfxOff.SetActive(!sfxOn.activeSelf);
         // Voice-over stays silent for any language other than English, even when SFX is unmuted.
         if (LocManager.Instance.CurrentLanguage != LocManager.Languages.English)
         {

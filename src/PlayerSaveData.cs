@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -19,11 +18,6 @@ public static class PlayerSaveData
     public const int MaxUpgradeLevel = 5;
 
     private const string initialisedKey = "save_initialised";
-
-    // Keys outside the save that a reset leaves as they were: the screens' own choices and the
-    // language.
-    private static readonly string[] keptIntKeys = { "bio_screen_last_character", "toy_viewer_age_gate", "minifig_popup" };
-    private static readonly string[] keptStringKeys = { "loc_language" };
 
     //-----------------------------------------------------------------------------------
 
@@ -53,39 +47,11 @@ public static class PlayerSaveData
     }
 
     /// <summary>
-    /// Clears the save and the goals' progress, then sets up a new player. PlayerPrefs cannot
-    /// list its keys, so everything is deleted and the keys outside the save are written back.
+    /// Clears the save and the goals' progress, then sets up a new player.
     /// </summary>
     public static void ResetSaveData()
     {
-        Dictionary<string, int> keptInts = new Dictionary<string, int>();
-        foreach (string key in keptIntKeys)
-        {
-            if (PlayerPrefs.HasKey(key))
-            {
-                keptInts[key] = PlayerPrefs.GetInt(key);
-            }
-        }
-        Dictionary<string, string> keptStrings = new Dictionary<string, string>();
-        foreach (string key in keptStringKeys)
-        {
-            if (PlayerPrefs.HasKey(key))
-            {
-                keptStrings[key] = PlayerPrefs.GetString(key);
-            }
-        }
-
         PlayerPrefs.DeleteAll();
-
-        foreach (KeyValuePair<string, int> kept in keptInts)
-        {
-            PlayerPrefs.SetInt(kept.Key, kept.Value);
-        }
-        foreach (KeyValuePair<string, string> kept in keptStrings)
-        {
-            PlayerPrefs.SetString(kept.Key, kept.Value);
-        }
-
         InitialiseDefaultSaveData();
     }
 

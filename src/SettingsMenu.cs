@@ -109,8 +109,8 @@ public class SettingsMenu : MonoBehaviour {
         AudioController.SetCategoryVolume("VO", mute ? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("UI", mute ? 0.0f : 1.0f);
         AudioController.SetCategoryVolume("Pickups", mute ? 0.0f : 1.0f);
-        sfxOn.SetActive(!mute);
-        sfxOff.SetActive(mute);
+        sfxOn.SetActive(!PlayerSaveData.IsSFXMuted());
+        sfxOff.SetActive(!sfxOn.activeSelf);
     }
 
     public void TriggerAgeDialog()

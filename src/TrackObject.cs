@@ -15,16 +15,13 @@ public class TrackObject : MonoBehaviour
     [HideInInspector]
     public float[] distanceInLane = new float[3];
 
-    protected GameObject sourcePrefab;
-
     //--------------------------------------------------------------------
 
     /// <summary>
-    /// Remembers the prefab this object was made from.
+    /// A chunk made this object from prefab in the editor; nothing here needs the prefab.
     /// </summary>
     public void OnCreation(GameObject prefab)
     {
-        sourcePrefab = prefab;
     }
 
     //--------------------------------------------------------------------

@@ -22,14 +22,11 @@ public class TrackObjectPool : MonoBehaviour
     }
 
     /// <summary>
-    /// The TrackObject of a pooled instance of prefab, told which prefab it came from as a chunk
-    /// does for the objects it makes in the editor. If no pool is awake, instance is null and the
-    /// call throws.
+    /// The TrackObject of a pooled instance of prefab. If no pool is awake, instance is null and
+    /// the call throws.
     /// </summary>
     public static TrackObject Get(GameObject prefab)
     {
-        TrackObject trackObject = instance.source.Get(prefab).GetComponent<TrackObject>();
-        trackObject.OnCreation(prefab);
-        return trackObject;
+        return instance.source.Get(prefab).GetComponent<TrackObject>();
     }
 }

@@ -191,7 +191,7 @@ public class Host
         for (int i = 0; i < 4; ++i)
         {
             position += step;
-            EngineHost.SetInput(new[] { new Touch { fingerId = 0, position = position, deltaPosition = step, phase = TouchPhase.Moved } }, null);
+            EngineHost.SetInput(new[] { new Touch { fingerId = 0, position = position, phase = TouchPhase.Moved } }, null);
             Frames(1);
         }
         EngineHost.SetInput(new[] { new Touch { fingerId = 0, position = position, phase = TouchPhase.Ended } }, null);

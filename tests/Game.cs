@@ -20,7 +20,6 @@ public class Game : IDisposable
     {
         this.saveFile = saveFile ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".save");
         Console.SetOut(output);
-        AudioController.Reset();
         host = new Host(this.saveFile, seed, offline, videoListUrl);
     }
 

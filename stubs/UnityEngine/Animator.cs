@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.Animator. Plays no clips; it remembers the state
-// played and the triggers set, so the game's logic and the tests can see them.
+// played and the triggers set, so the tests can see them.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -17,11 +17,6 @@ namespace UnityEngine
             get { return EngineHost.offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork; }
         }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         public static void Quit()
         {
             EngineHost.quitRequested = true;

@@ -374,7 +374,6 @@ namespace UnityEngine
         internal static void RunFrame(float deltaTime)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = deltaTime;
             Time.deltaTime = deltaTime * Time.timeScale;
             exactTime += Time.deltaTime;
             Time.time = (float)exactTime;

@@ -26,7 +26,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Set(key, value); }
 
-
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static bool HasKey(string key)
@@ -55,9 +54,8 @@ namespace UnityEngine
             StringBuilder text = new StringBuilder();
             foreach (KeyValuePair<string, object> pair in values)
             {
-                string type = pair.Value is int ? "int" : pair.Value is float ? "float" : "string";
-                string value = pair.Value is float ? ((float)pair.Value).ToString("R", CultureInfo.InvariantCulture) : pair.Value.ToString();
-                text.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(value)).Append('\n');
+                string type = pair.Value is int ? "int" : "string";
+                text.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(pair.Value.ToString())).Append('\n');
             }
             File.WriteAllText(file, text.ToString());
         }
@@ -89,10 +87,6 @@ namespace UnityEngine
                 if (parts[0] == "int")
                 {
                     values[key] = int.Parse(value, CultureInfo.InvariantCulture);
-                }
-                else if (parts[0] == "float")
-                {
-                    values[key] = float.Parse(value, CultureInfo.InvariantCulture);
                 }
                 else
                 {

@@ -33,55 +33,6 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-        /// <summary>The angles (0..360 degrees) that Euler turns back into this rotation.</summary>
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double n = Math.Sqrt((double)x * x + (double)y * y + (double)z * z + (double)w * w);
-                if (n == 0.0) return Vector3.zero;
-                double qx = x / n, qy = y / n, qz = z / n, qw = w / n;
-                double m00 = 1 - 2 * (qy * qy + qz * qz);
-                double m02 = 2 * (qx * qz + qy * qw);
-                double m10 = 2 * (qx * qy + qz * qw);
-                double m11 = 1 - 2 * (qx * qx + qz * qz);
-                double m12 = 2 * (qy * qz - qx * qw);
-                double m20 = 2 * (qx * qz - qy * qw);
-                double m22 = 1 - 2 * (qx * qx + qy * qy);
-                double ex, ey, ez;
-                double sx = -m12;
-                if (sx >= 0.999999)
-                {
-                    ex = Math.PI / 2;
-                    ey = Math.Atan2(-m20, m00);
-                    ez = 0;
-                }
-                else if (sx <= -0.999999)
-                {
-                    ex = -Math.PI / 2;
-                    ey = Math.Atan2(-m20, m00);
-                    ez = 0;
-                }
-                else
-                {
-                    ex = Math.Asin(sx);
-                    ey = Math.Atan2(m02, m22);
-                    ez = Math.Atan2(m10, m11);
-                }
-                return new Vector3(Wrap360(ex), Wrap360(ey), Wrap360(ez));
-            }
-            set { this = Euler(value); }
-        }
-
-        static float Wrap360(double radians)
-        {
-            double d = radians * 180.0 / Math.PI;
-            d %= 360.0;
-            if (d < 0) d += 360.0;
-            float f = (float)d;
-            return f >= 360f ? 0f : f;
-        }
-
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             Vector3 n = axis.normalized;

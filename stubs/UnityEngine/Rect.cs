@@ -20,8 +20,6 @@ namespace UnityEngine
         public float yMin { get { return y; } }
         public float xMax { get { return x + width; } }
         public float yMax { get { return y + height; } }
-        public Vector2 position { get { return new Vector2(x, y); } }
-        public Vector2 size { get { return new Vector2(width, height); } }
 
         /// <summary>True when point lies inside (the top edges excluded).</summary>
         public bool Contains(Vector2 point)

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: UnityEngine.Resources. Serves the assets the scene code registers
-// by path (prefabs) and the text files under EngineHost.resourcesFolder as TextAssets.
+// by path (prefabs) and the text files under EngineHost.resourcesFolder as TextAssets, and finds the
+// scene's components of a type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -68,6 +69,12 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
             return new ResourceRequest(Load(path, typeof(T)));
+        }
+
+        /// <summary>The scene's components of type T, inactive ones included (prefab assets are kept apart).</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+        {
+            return Engine.components.Where(c => !c.destroyed && !c.owner.isAsset).OfType<T>().ToArray();
         }
 
         /// <summary>Nothing to unload; done on the next frame.</summary>

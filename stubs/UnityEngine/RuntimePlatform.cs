@@ -1,12 +1,8 @@
-// Stand-in for the Unity engine: UnityEngine.RuntimePlatform, with the engine's values.
+// Stand-in for the Unity engine: UnityEngine.RuntimePlatform, with the engine's value.
 namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
+        Android = 11
     }
 }

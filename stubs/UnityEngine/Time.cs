@@ -6,8 +6,6 @@ namespace UnityEngine
         /// <summary>The frame's time in seconds, scaled by timeScale.</summary>
         public static float deltaTime { get; internal set; }
 
-        public static float unscaledDeltaTime { get; internal set; }
-
         /// <summary>Scaled game time since EngineHost.Reset.</summary>
         public static float time { get; internal set; }
 
@@ -18,7 +16,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             deltaTime = 0f;
-            unscaledDeltaTime = 0f;
             time = 0f;
             timeScale = 1f;
             frameCount = 0;

@@ -8,9 +8,6 @@ namespace UnityEngine
         /// <summary>In screen pixels, from the bottom left.</summary>
         public Vector2 position { get; set; }
 
-        /// <summary>How far it moved since the last frame.</summary>
-        public Vector2 deltaPosition { get; set; }
-
         public TouchPhase phase { get; set; }
     }
 }

@@ -157,6 +157,10 @@ public class GameEndlessRunner : MonoBehaviour
         // Difficulty 0 is the tutorial track, used only until the tutorial has been shown.
         int firstDifficulty = !PlayerSaveData.HasTutorialBeenDisplayed()? 0 : 1;
 
+        // A round left during an area-transition cutscene gets its player, track and camera back.
+        player.transform.SetParent(this.transform, false);
+        track.gameObject.SetActive(true);
+        followCamera.gameObject.SetActive(true);
         player.Initialise(firstDifficulty == 0);
         track.InitialiseEnvironmentOrder();
         track.Initialise (player, firstDifficulty);
@@ -167,6 +171,7 @@ public class GameEndlessRunner : MonoBehaviour
         Track.timeScale = 1.0f;
         this.continuesUsed = 0;
         this.doForceOverwriteBoss = false;
+        this.isPlayingCutscene = false;
         this.isGameActive = true;
         PlayerSaveData.SetHeadstartActive(false);
     }
@@ -175,6 +180,8 @@ public class GameEndlessRunner : MonoBehaviour
 
     private void ReturnToTitle()
     {        
+        // The player may stand in the cutscene node, which is destroyed here.
+        player.transform.SetParent(this.transform, false);
         UI3DBackgrounds.DestroyCutscene();
         UI3DBackgrounds.DestroyDJ();
 

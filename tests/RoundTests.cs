@@ -216,6 +216,16 @@ public class RoundTests
         game.Do("call HUD.OnPauseButtonPressed", "call PauseMenu.HomeButtonPressed", "wait 0.5");
         Assert.Empty(game.Shown("Round"));
         Assert.Contains("TitleScreen/PlayButton", game.Shown("TitleScreen"));
+
+        // Left, then restarted, from the system's pause during an area transition: the next
+        // transition plays, and the round after runs its track to the jump obstacle at 94 m.
+        const string Transition = "call GameEndlessRunner.SkipToBoss Joker";
+        game.Do(Launch, Transition, "app-pause", "call PauseMenu.HomeButtonPressed", "wait 0.5", Launch);
+        game.Printed();
+        game.Do(Transition, "app-pause", "call PauseMenu.RestartButtonPressed", "wait 8.5");
+        printed = game.Printed();
+        Assert.Contains("audio: Play Transition", printed);
+        Assert.Contains("audio: Play Player_Death", printed);
     }
 
     [Fact]

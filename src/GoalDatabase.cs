@@ -373,11 +373,22 @@ public class GoalDatabase : MonoBehaviour
             {
                 continue;
             }
-            // Only the distance of this call is compared, and nothing is stored. A single run has
-            // to reach the target, for example 1000 for "Travel 1000m".
+            // For a single-run goal only the distance of this call is compared, and nothing is
+            // stored. A single run has to reach the target, for example 1000 for "Travel 1000m".
             if (goal.type == Type.DistanceSingleRun && distance >= goal.intValue)
             {
                 CompleteGoal(goal);
+            }
+            // A total-distance goal stores its value at the start of the round plus this run's
+            // distance.
+            if (goal.type == Type.DistanceTotal)
+            {
+                int totalDistance = goal.intValueStartOfRound + (int)distance;
+                PlayerPrefs.SetInt("goal_" + goal.guid + "_int_value", totalDistance);
+                if (totalDistance >= goal.intValue)
+                {
+                    CompleteGoal(goal);
+                }
             }
         }
     }

@@ -168,8 +168,9 @@ public class PowerUpTutorial : PowerUp
 				TutorialScreens.ToggleProjectileOverlay(projectileTutorialIndex == 0, true);
 
 				// Only the first projectile volume shows the two-page explanation, and later ones
-				// show the overlay without waiting for a tap.
+				// show its second page alone, each waiting for its tap.
 				waitingForProjectileTapToContinueA = (projectileTutorialIndex == 0);
+				waitingForProjectileTapToContinueB = (projectileTutorialIndex != 0);
 				projectileTutorialIndex += 1;
 
 			}

@@ -269,6 +269,20 @@ public class RoundTests
     }
 
     [Fact]
+    public void TotalDistanceGoalAddsUpTheRounds()
+    {
+        using var game = new Game().Do("key T");
+        GoalDatabase goals = game.Active<GoalDatabase>();
+        goals.databaseCSV = new TextAsset("total, distance_total, -, 40, 100, 0");
+        goals.Awake();
+        // About 30 m a round.
+        game.Do(Launch, "wait 2", "call HUD.OnPauseButtonPressed", "call PauseMenu.RestartButtonPressed");
+        Assert.DoesNotContain("complete: DistanceTotal", game.Printed());
+        game.Do("wait 2");
+        Assert.Contains("complete: DistanceTotal", game.Printed());
+    }
+
+    [Fact]
     public void FirstRoundRunsTheTutorialThenLaterRoundsSkipIt()
     {
         using var game = new Game();
@@ -291,8 +305,11 @@ public class RoundTests
         // Two pages, then the throw; the grapple's page, then the swing.
         game.Do(Tap, Tap);
         Assert.DoesNotContain("Batarang_Throw", game.Printed());
-        game.Do(Tap, "wait 3");
+        game.Do(Tap);
         Assert.Contains("audio: Play Batarang_Throw", game.Printed());
+        // A later projectile prompt shows the second page alone; its two taps go on.
+        game.Active<Player>().OnTriggerVolumeEnter(Host.ActiveComponents().OfType<TriggerVolume>().First(volume => volume.type == TriggerVolume.Type.Tutorial_UseProjectile));
+        game.Do(Tap, Tap, "wait 3");
         Assert.Contains("GrappleOverlay/Text", game.Shown("TutorialScreens"));
         Assert.Contains("save_tutorial_displayed\t1", File.ReadAllText(game.saveFile));
         game.Do(Tap, Tap);

@@ -135,7 +135,9 @@ public class VideoDatabase : MonoBehaviour {
 		}
 
 		videoData.Sort((VideoData video0, VideoData video1) => {
+			if (video0 == video1) { return 0; }
 			if (video0 == featured) { return -1; }
+			if (video1 == featured) { return 1; }
 			bool video0IsSkuNumber0 = video0.toySkuNumber == "0";
 			bool video1IsSkuNumber0 = video1.toySkuNumber == "0";
 			if (video0IsSkuNumber0 && video1IsSkuNumber0) { return video0.header.CompareTo(video1.header); }

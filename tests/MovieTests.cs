@@ -300,6 +300,16 @@ public class MovieTests
     }
 
     [Fact]
+    public void FeaturedVideoIsListedFirst()
+    {
+        string list = System.IO.Path.GetTempFileName();
+        System.IO.File.WriteAllText(list, "zoo,,Zoo,,0,0,0,zoo.mp4,-\nark,,Ark,,0,0,0,ark.mp4,-\nbay,,Bay,,0,0,0,bay.mp4,-\ncat,,Cat,,0,0,0,cat.mp4,-\n");
+        using var game = new Game(videoListUrl: list);
+        OpenVideoMenu(game);
+        Assert.Equal(new[] { "Zoo", "Ark", "Bay", "Cat" }, Rows(game));
+    }
+
+    [Fact]
     public void RemoteVideoWithoutInternetShowsThePopup()
     {
         using var game = new Game(offline: true);

@@ -141,7 +141,7 @@ public class VideoDatabase : MonoBehaviour {
 			bool video0IsSkuNumber0 = video0.toySkuNumber == "0";
 			bool video1IsSkuNumber0 = video1.toySkuNumber == "0";
 			if (video0IsSkuNumber0 && video1IsSkuNumber0) { return video0.header.CompareTo(video1.header); }
-			if (!video0IsSkuNumber0 && !video1IsSkuNumber0) { return video0.toySkuNumber.CompareTo(video1.toySkuNumber); }
+			if (!video0IsSkuNumber0 && !video1IsSkuNumber0) { return int.Parse(video0.toySkuNumber).CompareTo(int.Parse(video1.toySkuNumber)); }
 			if (video0IsSkuNumber0 && !video1IsSkuNumber0) { return -1; }
 			return 1;
 		});

@@ -168,14 +168,16 @@ public class VideoDatabase : MonoBehaviour {
 			yield return www;
 		}
 
-		if (www.texture != null) {
-			var texture = new Texture2D(www.texture.width, www.texture.height, TextureFormat.RGB24, false);
+		Texture2D wwwTexture = www.texture;
+		if (wwwTexture != null) {
+			var texture = new Texture2D(wwwTexture.width, wwwTexture.height, TextureFormat.RGB24, false);
+			Destroy(wwwTexture);
 			www.LoadImageIntoTexture(texture);
-			www.Dispose();
-			www = null;
 
 			videoData.thumbSprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
 		}
+		www.Dispose();
+		www = null;
 
 		thumbnailsRemaining--;
 		isInitialised = thumbnailsRemaining == 0;

@@ -82,7 +82,10 @@ public class VideoDatabase : MonoBehaviour {
 		WWW www = new WWW(databaseURL + "?t=" + Random.value);
 		yield return www;
 
-		ParseData(www.text);
+		if (string.IsNullOrEmpty(www.error)) {
+			ParseData(www.text);
+		}
+		www.Dispose();
 	}
 
 	private void ParseData(string sourceData) {

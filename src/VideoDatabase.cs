@@ -149,7 +149,7 @@ public class VideoDatabase : MonoBehaviour {
 			return 1;
 		});
 		
-		if (loadThumbnails) {
+		if (loadThumbnails && videoData.Count > 0) {
 			thumbnailsRemaining = videoData.Count;
 			for (int i = 0; i < videoData.Count; ++i) {
 				StartCoroutine(LoadThumbnail(videoData[i]));

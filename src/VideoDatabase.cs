@@ -206,7 +206,7 @@ public class VideoDatabase : MonoBehaviour {
 		yield return new WaitForSeconds (0.2f);
 
 		if (currentVideoPlayback.is360) {
-			video360Button.Launch(currentVideoPlayback.videoURL, OnVideoComplete);
+			video360Button.Launch(currentVideoPlayback.VideoURL(), OnVideoComplete);
 			Subtitles.Play(currentVideoPlayback.guid);
 		} else {
 			Handheld.PlayFullScreenMovie(instance.currentVideoPlayback.VideoURL(), Color.black, FullScreenMovieControlMode.Full);

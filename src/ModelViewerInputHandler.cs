@@ -219,9 +219,7 @@ public class ModelViewerInputHandler : MonoBehaviour
 
         if(touchesTracked == 1)
         {
-            // GetTouch takes an index, but a fingerId is passed here, so it only matches while the
-            // two values line up.
-            Touch firstTouch = Input.GetTouch(touchIndices[0]);
+            Touch firstTouch = GetTouchByFingerId(touchIndices[0]);
             if (firstTouch.phase == TouchPhase.Moved)
             {
                 Vector2 delta = firstTouch.position - initialTouchPosition[0];
@@ -239,8 +237,8 @@ public class ModelViewerInputHandler : MonoBehaviour
         }
         else if(touchesTracked == 2)
         {
-            Touch firstTouch = Input.GetTouch(touchIndices[0]);
-            Touch secondTouch = Input.GetTouch(touchIndices[1]);
+            Touch firstTouch = GetTouchByFingerId(touchIndices[0]);
+            Touch secondTouch = GetTouchByFingerId(touchIndices[1]);
             if (firstTouch.phase == TouchPhase.Ended || firstTouch.phase == TouchPhase.Canceled ||
                 secondTouch.phase == TouchPhase.Ended || secondTouch.phase == TouchPhase.Canceled)
             {
@@ -263,6 +261,21 @@ public class ModelViewerInputHandler : MonoBehaviour
         }
 
         return inputHit;
+    }
+
+    /// <summary>
+    /// The touch of that finger, wherever it sits in the list; a finger no longer there reads as
+    /// canceled.
+    /// </summary>
+    Touch GetTouchByFingerId(int fingerId)
+    {
+        for (int i = 0; i < Input.touchCount; i++)
+        {
+            if (Input.GetTouch(i).fingerId == fingerId)
+                return Input.GetTouch(i);
+        }
+
+        return new Touch { fingerId = fingerId, phase = TouchPhase.Canceled };
     }
 
     void UpdateCameraRotation(float movementX, float movementY)

@@ -226,6 +226,15 @@ public class MovieTests
         Vector3 before = camera.position;
         game.Do("swipe left");
         Assert.True(Vector3.Distance(before, camera.position) > 1f);
+        // A second finger drags while the first rests, then goes on once the first lifts.
+        before = camera.position;
+        var centre = new Vector2(540f, 960f);
+        EngineHost.SetInput(new[] { new Touch { fingerId = 0, position = centre, phase = TouchPhase.Stationary },
+                                    new Touch { fingerId = 1, position = centre, phase = TouchPhase.Began } }, null);
+        game.host.Frames(1);
+        EngineHost.SetInput(new[] { new Touch { fingerId = 1, position = centre + new Vector2(100f, 0f), phase = TouchPhase.Moved } }, null);
+        game.host.Frames(1);
+        Assert.True(Vector3.Distance(before, camera.position) > 1f);
 
         game.Do("call ToyViewer.OnReturnToBoxSelection", "call ToyViewer.ReturnToTitle");
         Assert.True(viewer == null);

@@ -178,6 +178,8 @@ public class ToyViewer : MonoBehaviour {
 	public void StartBoxOpenAnimation() {
 		if (unloadingUnusedAssetsOperation != null || asyncResourceRequests.Count > 0) return;
 
+		loadingText.SetActive(false);
+
         if (unloadPreviousAssetOnBoxClose)
         {
             StartAssetLoad();
@@ -186,8 +188,6 @@ public class ToyViewer : MonoBehaviour {
         {
             StartUnload();
         }
-
-		loadingText.SetActive(false);
 	}
 
 	public void OnBoxOpenAnimationComplete() {

@@ -142,6 +142,8 @@ public class FollowCameraController : CameraController
         this.profileInterpolationElapsed = 0f;
         this.profileInterpolationDuration = this.interpolationDestination.interpolationTime;
         currentProfile = this.interpolationProfile;
+        // The blend carries its destination's type, so asking for it again doesn't restart it.
+        this.interpolationProfile.type = type;
 
         this.isCameraInterpolating = true;
     }

@@ -281,15 +281,17 @@ public class GameEndlessRunner : MonoBehaviour
 		gameObject.SetActive (true);
 		hud.gameObject.SetActive (true);
 
-        // After a revive, the active boss is rebuilt as the same type. Passing true makes it take
-        // the type from the order at the current index.
+        // After a revive, the active boss is rebuilt as the same type, triggered the same way; a
+        // naturally progressed one keeps the difficulty of the current index.
         if( this.currentBoss != null )
         {
             currentBoss.GetComponent<BossInterface>().OnDestruction();
             GameObject.Destroy(currentBoss);
             currentBoss = null;
 
-            OnTriggerBoss(this.currentBossType, true);
+            this.doForceOverwriteBoss = true;
+            this.forcedBossType = this.currentBossType;
+            OnTriggerBoss(this.currentBossType, this.bossTriggeredViaNaturalProgression);
         }
 
         GoalDatabase.CompleteDJMode();

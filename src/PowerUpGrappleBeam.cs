@@ -104,6 +104,9 @@ public class PowerUpGrappleBeam : PowerUp
     {
         if (ropeInstance != null)
         {
+            // The mesh and the material copy were made for this rope and go with it.
+            Destroy(ropeMesh);
+            Destroy(ropeMeshRenderer.sharedMaterial);
             Destroy(ropeInstance);
             ropeInstance = null;
         }

@@ -48,7 +48,7 @@ public class TrackInteractionPoint
     {
         if (isCurrentlyActive)
         {
-            DebugUtil.DrawLocalBoundingBox(localBoundingBox, parentObject.transform, Color.green);
+            DebugUtil.DrawLocalBoundingBox(localBoundingBox, parentObject.transform, debugColour);
         }
     }
 }

@@ -216,7 +216,8 @@ public class BossPenguinMinion : OnTrackPlatform
             return false;
         }
 
-        if (this.currentHealth <= damage)
+        this.currentHealth -= damage;
+        if (this.currentHealth <= 0)
         {
             this.boss.OnMinionDestroyed(this);
             // An attacking minion that explodes never reaches the end of Retreat, so the boss

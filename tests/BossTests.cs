@@ -485,6 +485,29 @@ public class BossTests
         Assert.True(round.Until(() => !round.player.alive, 3.0f));
     }
 
+    [Fact]
+    public void PenguinsMinionOfTwoHealthFallsToTheSecondBatarangAndTheNextOneCharges()
+    {
+        using var round = new Round();
+        Resources.Load<GameObject>("Bosses/BossPenguin").GetComponent<BossPenguin>().minionPrefab.GetComponent<BossPenguinMinion>().health = 2;
+        round.SkipTo(0);
+        BossPenguinMinion minion = round.NextCharge();
+        float start = Time.time;
+        round.MoveTo(round.SafeLane());
+        round.Until(() => Time.time - start > 2.15f, 3.0f);
+
+        round.MoveTo(Round.Lane(minion));
+        round.Tap();
+        round.Play(0.5f);
+        Assert.True(minion.artContainer.activeSelf);
+        round.Printed();
+        round.Tap();
+        round.Play(0.5f);
+        Assert.False(minion.artContainer.activeSelf);
+        Assert.Contains("audio: Play OnTrack_Explo", round.Printed());
+        Assert.NotSame(minion, round.NextCharge());
+    }
+
     //-----------------------------------------------------------------------------------
     // The mended slips of issue 10
 

@@ -69,7 +69,8 @@ public class BossHarleyProjectile : MonoBehaviour
         else {
             transform.position = trajectory;
 
-            if(Vector3.Magnitude(transform.position - harley.player.transform.position) < hitRadius) {
+            // The mesh is hidden once the shot has exploded, so it hits only once.
+            if(meshNode.activeSelf && Vector3.Magnitude(transform.position - harley.player.transform.position) < hitRadius) {
                 // Low shots must be jumped, mid shots need a jump or a slide, and high shots must
                 // be slid under.
                 switch(heightIndex) {
@@ -94,8 +95,7 @@ public class BossHarleyProjectile : MonoBehaviour
     }
 
     /// <summary>
-    /// Nothing stops repeated hits, so this can run on every frame the player stays within
-    /// hitRadius.
+    /// Explodes the shot: it runs on the first frame the player is within hitRadius undodged.
     /// </summary>
     private void HitPlayer() {
         meshNode.SetActive(false);

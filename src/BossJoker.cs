@@ -710,8 +710,8 @@ public class BossJoker : MonoBehaviour, BossInterface
             }
             else
             {
-                data.bombExplosion.SetActive(data.hasHitPlayer);
-                data.bomb.SetActive(!data.hasHitPlayer);
+                data.bombExplosion.SetActive(data.hasHitGround);
+                data.bomb.SetActive(data.hasBeenLaunched && !data.hasHitGround);
                 data.target.SetActive(!data.hasHitGround);
             }
         }

@@ -286,15 +286,15 @@ public class BossIvy : MonoBehaviour, BossInterface
         else {
             transform.position = cachedPosition;
         }
-        // Entries whose seed has been destroyed are skipped. Unthrown seeds other than the first
-        // stay hidden when DJ mode ends.
+        // Entries whose seed has been destroyed are skipped. Unthrown seeds other than the last,
+        // the one waiting at the launch point, stay hidden when DJ mode ends.
         for(int i = 0; i < obstacleData.Count; i++) {
             if(obstacleData[i].targetDisplay == null) {
                 continue;
             }
 
             obstacleData[i].targetDisplay.SetActive(!djModeOn);
-            obstacleData[i].throwHelper.gameObject.SetActive(!djModeOn && (obstacleData[i].hasBeenThrown || (i == 0)));
+            obstacleData[i].throwHelper.gameObject.SetActive(!djModeOn && (obstacleData[i].hasBeenThrown || (i == obstacleData.Count - 1)));
         }
         AudioController.Stop("Ivy_Shield");
     }
@@ -474,14 +474,14 @@ public class BossIvy : MonoBehaviour, BossInterface
                 // A seed lands once it falls to the target marker's height,
                 // targetOffsetFromGround.
                 if(tempPos.y <= data.targetDisplay.transform.position.y) {
-                    TrackObject trackObject = TrackObjectPool.Get(data.obstaclePrefab);
                     tempPos.x = data.targetDisplay.transform.position.x;
                     tempPos.y = 0f;
 
                     TrackChunk_New chunk = player.endlessRunner.track.CalculateParentChunk(tempPos);
-                    // If no chunk contains the landing point, the pooled obstacle is not placed,
+                    // If no chunk contains the landing point, no obstacle is taken from the pool,
                     // but the target is still destroyed.
                     if(chunk) {
+                        TrackObject trackObject = TrackObjectPool.Get(data.obstaclePrefab);
                         chunk.trackObjects.Add(trackObject);
                         trackObject.transform.SetParent(chunk.transform, true);
                         trackObject.transform.position = tempPos;

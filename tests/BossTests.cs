@@ -6,9 +6,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The boss fights of a round (issue 9): natural progression, fighting, defeat, continue and
-/// pause, the debug skip; then the rules they rest on, and the mended slips of issue 10 each
-/// through the fight it broke.
+/// The boss fights of a round: natural progression, fighting, defeat, continue and pause, the
+/// debug skip; then the rules they rest on, and the mended slips, each through the fight it
+/// broke.
 /// </summary>
 public class BossTests
 {
@@ -432,8 +432,8 @@ public class BossTests
         Assert.Contains("audio: Play Ivy_Plant_Impact", round.Printed());
         Assert.Contains(seed, seed.trackChunk.trackObjects);
 
-        // Run into it: the death during the fight hides the boss and its seeds (issue 10: with a
-        // seed landed, ToggleDJMode went on without it).
+        // Run into it: the death during the fight hides the boss and its seeds (with a seed
+        // landed, ToggleDJMode once went on without it).
         round.MoveTo(Round.Lane(seed));
         Assert.True(round.Until(() => !round.player.alive, 5.0f));
         Assert.True(round.Until(() => round.game.Shown("DJMode") != "", 5.0f));
@@ -509,7 +509,7 @@ public class BossTests
     }
 
     //-----------------------------------------------------------------------------------
-    // The mended slips of issue 10
+    // The mended slips
 
     [Fact]
     public void IvyStaysInPlaceOnceDead()

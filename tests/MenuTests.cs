@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the costume select, the vehicle builder, the store and the coin display.
+/// The costume select, the vehicle builder, the store and the coin display.
 /// </summary>
 public class MenuTests
 {

@@ -9,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the movie menu, the video list, subtitles and the toy viewer.
+/// The movie menu, the video list, subtitles and the toy viewer.
 /// </summary>
 public class MovieTests
 {

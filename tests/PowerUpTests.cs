@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The power-ups of a round (issue 8): shield, vehicle, invincibility, grapple beam and area
+/// The power-ups of a round: shield, vehicle, invincibility, grapple beam and area
 /// transition, each started as the game starts it; then the rules of the player's set of
 /// power-ups. Outside the tutorial a round runs two cruise chunks, then Easy chunks: in the
 /// middle lane obstacles at 14, 24 and 34 m, in the clear right lane a shield at 19 m, and a

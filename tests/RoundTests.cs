@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// A round's jobs (issue 7): launch and track, input, track objects, death and continue, pause,
-/// goals, tutorial, follow camera; then the rules they rest on, and the slips of issue 10.
+/// A round's jobs: launch and track, input, track objects, death and continue, pause, goals,
+/// tutorial, follow camera; then the rules they rest on, and the mended slips.
 /// Outside the tutorial a round runs two cruise chunks of studs, then the Easy chunk: studs, then
 /// in the middle lane an obstacle to jump at 14 m, one to slide under at 24 m and a destructible
 /// one at 34 m, a platform in the left lane, a right lane clear but for studs and a shield, and a
@@ -394,7 +394,7 @@ public class RoundTests
     }
 
     //-----------------------------------------------------------------------------------
-    // The mended slips of issue 10
+    // The mended slips
 
     [Fact]
     public void AnyPowerupGoalsCountPowerupsButNeverStuds()

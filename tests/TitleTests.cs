@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The title screen's jobs (issue 4): start, age gate, settings, promo, debug menu and keys,
+/// The title screen's jobs: start, age gate, settings, promo, debug menu and keys,
 /// popups; then the rules they rest on.
 /// </summary>
 public class TitleTests

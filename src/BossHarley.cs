@@ -153,7 +153,7 @@ public class BossHarley : MonoBehaviour, BossInterface
     }
 
     public float CurrentHealthPercentage() {
-        return (float)healthRemaining / (float)maxHealth; ;
+        return (float)healthRemaining / maxHealth;
     }
 
     public Transform GetProjectileTargetTransform() {

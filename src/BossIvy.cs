@@ -168,7 +168,7 @@ public class BossIvy : MonoBehaviour, BossInterface
     }
 
     public float CurrentHealthPercentage() {
-        return (float)healthRemaining / (float)maxHealth; ;
+        return (float)healthRemaining / maxHealth;
     }
 
     public Transform GetProjectileTargetTransform() {
@@ -530,7 +530,7 @@ public class BossIvy : MonoBehaviour, BossInterface
         slowDownStartDistance = distanceFromPlayer;
         // Moves the boss a step closer for each point of health lost. For example, with maxHealth
         // 3 and 2 health left the factor is 1/3, so the target is -10 + (-10 × 1/3), about -13.3.
-        slowDownTargetDistance = Mathf.Lerp(distanceFromPlayerMinHealth, distanceFromPlayerMaxHealth, (healthRemaining - 1f) / (float)maxHealth);
+        slowDownTargetDistance = Mathf.Lerp(distanceFromPlayerMinHealth, distanceFromPlayerMaxHealth, (healthRemaining - 1f) / maxHealth);
     }
 
     private void UpdateSlowDown() {

@@ -159,7 +159,7 @@ public class BossPenguin : MonoBehaviour, BossInterface
 
         // Divides by max+1 so the bar never reaches zero from minions alone: with 6 minions,
         // destroying all 6 leaves 1/7, about 14%, and only the Dead state returns 0.
-        return Mathf.Clamp01(1f - ((float)this.minionsDestroyed / (float)(this.maxMinionsToSpawn + 1)));
+        return Mathf.Clamp01(1f - ((float)this.minionsDestroyed / (this.maxMinionsToSpawn + 1)));
     }
 
     public Transform GetProjectileTargetTransform()

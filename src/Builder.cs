@@ -274,7 +274,7 @@ public class Builder : MonoBehaviour
 			partInstance.GetComponent<BuilderCarouselItem>().Initialise(this, part);
 
 			// Set layer
-			partInstance.gameObject.SetLayerRecursive(partInstance.gameObject);
+			partInstance.SetLayerRecursive(partInstance);
 
 			// Kill any active animations
 			KillAnimations(partInstance);

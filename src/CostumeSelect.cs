@@ -82,7 +82,7 @@ public class CostumeSelect : MonoBehaviour
 				List<CharacterData> datas = CharacterDatabase.GetCharacterData();
 				foreach (CharacterData data in datas)
 				{
-					GameObject instance = Instantiate(carouselItemPrefab, null, false) as GameObject;
+					GameObject instance = Instantiate(carouselItemPrefab, null, false);
 					instance.transform.SetParent(background.carousel.transform, false);
 					CostumeSelectCarouselItem carouselItem = instance.GetComponent<CostumeSelectCarouselItem>();
 					carouselItem.Initialise(this, data);

@@ -95,7 +95,7 @@ public class GameData : MonoBehaviour
         int upgradeLevel = PlayerSaveData.CharacterUpgradeLevel(CharacterUpgradeType.Magnet);
         // The duration is linear in the upgrade level. With the defaults, level 3 gives 10 + 1 × 3
         // = 13 seconds.
-        return GameData.instance.baseMagnetDuration + GameData.instance.magnetExtraDurationPerUpgrade * (float)upgradeLevel;
+        return GameData.instance.baseMagnetDuration + GameData.instance.magnetExtraDurationPerUpgrade * upgradeLevel;
     }
 
     //-----------------------------------------------------------------------------------
@@ -104,7 +104,7 @@ public class GameData : MonoBehaviour
     {
         int upgradeLevel = PlayerSaveData.CharacterUpgradeLevel(CharacterUpgradeType.Shield);
         // Level 2 with the defaults gives 4 + 1 × 2 = 6 seconds.
-        return GameData.instance.baseShieldDuration + GameData.instance.shieldExtraDurationPerUpgrade * (float)upgradeLevel;
+        return GameData.instance.baseShieldDuration + GameData.instance.shieldExtraDurationPerUpgrade * upgradeLevel;
     }
     
     //-----------------------------------------------------------------------------------

@@ -69,13 +69,13 @@ public class GameEndlessRunner : MonoBehaviour
         
         //initialise player
         {
-            GameObject playerInstance = UnityEngine.Object.Instantiate(playerPrefab) as GameObject;
+            GameObject playerInstance = UnityEngine.Object.Instantiate(playerPrefab);
             this.player = playerInstance.GetComponent<Player>();
         }
 
         //initialise track
         {
-            GameObject trackInstance = (GameObject)GameObject.Instantiate(trackPrefab);
+            GameObject trackInstance = GameObject.Instantiate(trackPrefab);
             this.track = trackInstance.GetComponent<Track>();
         }
 

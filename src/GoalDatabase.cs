@@ -118,7 +118,7 @@ public class GoalDatabase : MonoBehaviour
         BeginRound();
         
         { // set up goal display
-            GameObject obj = Instantiate(goalDisplayPrefab) as GameObject;
+            GameObject obj = Instantiate(goalDisplayPrefab);
             obj.transform.SetParent(this.goalDisplayHolder.transform, false);
             goalDisplay = obj.GetComponent<HUDGoalDisplay>();
         }
@@ -196,7 +196,7 @@ public class GoalDatabase : MonoBehaviour
         
         // Progress is read divided by target. For example, 3 of 12 gives 0.25. It is not clamped,
         // so overshooting gives more than 1, and an intValue of 0 gives infinity or NaN.
-        return (float)RetrieveIntValue(targetGoal) / (float)targetGoal.intValue;
+        return (float)RetrieveIntValue(targetGoal) / targetGoal.intValue;
     }
 
     public static float CompletionPercentageAtStartOfRound(GoalData targetGoal)
@@ -206,7 +206,7 @@ public class GoalDatabase : MonoBehaviour
             return (PlayerSaveData.CharacterUpgradeLevel(CharacterUpgradeType.Batarangs) / 5f);
         }
         
-        return (float)targetGoal.intValueStartOfRound / (float)targetGoal.intValue;
+        return (float)targetGoal.intValueStartOfRound / targetGoal.intValue;
     }
 
     public static List<GoalData> CurrentGoals()

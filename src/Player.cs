@@ -585,7 +585,7 @@ public class Player : MonoBehaviour
         character.animator.SetTrigger("Throw");
         AudioController.Play("Batarang_Throw");
 
-        GameObject projectileInstance = (GameObject)Instantiate(projectilePrefab, transform.parent);
+        GameObject projectileInstance = Instantiate(projectilePrefab, transform.parent);
         projectileInstance.transform.position = transform.position + Vector3.up * projectileLaunchHeight;
         projectileInstance.GetComponent<Projectile>().Launch(this, target, boss, platform);
     }

@@ -85,12 +85,12 @@ public class PowerUpGrappleBeam : PowerUp
 		
 		// The projectile and weapon are created once here and only reparented or toggled after
 		// that, so Begin and End never instantiate or destroy them.
-		projectileInstance = (GameObject) Instantiate(projectilePrefab);
+		projectileInstance = Instantiate(projectilePrefab);
 		projectileInstance.transform.SetParent(transform, false);
 		// Start off disabled
 		projectileInstance.transform.SetActive(false);
 
-        weaponInstance = (GameObject) Instantiate(weaponPrefab);
+        weaponInstance = Instantiate(weaponPrefab);
         weaponInstance.transform.SetParent(transform, false);
         weaponInstance.transform.SetActive(false);
 

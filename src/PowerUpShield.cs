@@ -20,7 +20,7 @@ public class PowerUpShield : PowerUp
 	{
         player = GetComponent<Player>();
 
-		shieldPFXInstance = (GameObject) Instantiate(shieldPFXPrefab);
+		shieldPFXInstance = Instantiate(shieldPFXPrefab);
 		shieldPFXInstance.transform.SetParent(transform, false);
 		shieldPFXInstance.SetActive(false);
 

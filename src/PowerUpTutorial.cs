@@ -315,7 +315,7 @@ public class PowerUpTutorial : PowerUp
 		}
         else if (waitingForVehicleTapToContinueB)
         {
-            TutorialScreens.ToggleVehicleOverlay(false, false); ;
+            TutorialScreens.ToggleVehicleOverlay(false, false);
             waitingForVehicleTapToContinueB = false;
             player.endlessRunner.PauseObjects(false);
             // This shows the last vehicle prompt, ends the tutorial, and hands control to the

@@ -102,7 +102,7 @@ public class StoreScreen : MonoBehaviour
 			int count = System.Enum.GetNames(typeof(CharacterUpgradeType)).Length;
 			for (int i = 0; i < count; ++i)
 			{
-				GameObject item = GameObject.Instantiate(characterUpgradePrefab) as GameObject;
+				GameObject item = GameObject.Instantiate(characterUpgradePrefab);
 				item.transform.SetParent(scrollAreaParent.transform, false);
 				item.GetComponent<StoreItemUpgradeCharacter>().Initialise((CharacterUpgradeType)i);
 			}
@@ -116,7 +116,7 @@ public class StoreScreen : MonoBehaviour
 			{
 				if (PlayerSaveData.IsVehiclePartUnlocked(part))
 				{
-					GameObject item = GameObject.Instantiate(vehiclePartUpgradePrefab) as GameObject;
+					GameObject item = GameObject.Instantiate(vehiclePartUpgradePrefab);
 					item.transform.SetParent(scrollAreaParent.transform, false);
 					item.GetComponent<StoreItemUpgradeVehicle>().Initialise(this, part);
 				}
@@ -130,7 +130,7 @@ public class StoreScreen : MonoBehaviour
 				{
 					if (!PlayerSaveData.IsVehiclePartUnlocked(part))
 					{
-						GameObject item = GameObject.Instantiate(lockedUpgradePrefab) as GameObject;
+						GameObject item = GameObject.Instantiate(lockedUpgradePrefab);
 						item.transform.SetParent(scrollAreaParent.transform, false);
 						item.GetComponent<StoreItemLocked>().Initialise(part);
 					}
@@ -144,7 +144,7 @@ public class StoreScreen : MonoBehaviour
 				{
 					if (!PlayerSaveData.IsVehiclePartUnlocked(part))
 					{
-						GameObject item = GameObject.Instantiate(lockedUpgradePrefab) as GameObject;
+						GameObject item = GameObject.Instantiate(lockedUpgradePrefab);
 						item.transform.SetParent(scrollAreaParent.transform, false);
 						item.GetComponent<StoreItemLocked>().Initialise(part);
 					}

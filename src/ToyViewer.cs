@@ -233,7 +233,7 @@ public class ToyViewer : MonoBehaviour {
 		if (item != null && item != currentCarouselItem) {
 			UnityUtil.DestroyAllChildren(boxHolder);
 
-			GameObject boxPrefab = (GameObject)Instantiate(item.boxPrefab);
+			GameObject boxPrefab = Instantiate(item.boxPrefab);
 			boxPrefab.transform.SetParent(boxHolder.transform, false);
 
 			boxName.text = LocManager.Translate(item.displayName, LocManager.Category.Game);

@@ -350,7 +350,7 @@ public class Track : MonoBehaviour
             return null;
         }
 
-        trackPiece.chunk = Instantiate(chunk, transform, true) as TrackChunk_New;
+        trackPiece.chunk = Instantiate(chunk, transform, true);
         // Reparents with local values kept, so the chunk starts at the prefab's own local pose
         // until ResetChunkPositions places it.
         trackPiece.chunk.transform.SetParent(transform, false);
@@ -443,7 +443,7 @@ public class Track : MonoBehaviour
 
         // Moves the track rather than the player, so the player's point on the middle spline,
         // shifted sideways by their x offset, ends up at the origin.
-        transform.position = (Vector3)trackPieces[0].chunk.transform.position - (splinePosition - offset);
+        transform.position = trackPieces[0].chunk.transform.position - (splinePosition - offset);
         // The 180 degree turn makes the track run toward the player.
         transform.rotation = splineRotation * Quaternion.Euler(new Vector3(0, 180, 0));
     }

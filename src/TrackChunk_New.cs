@@ -214,7 +214,7 @@ public class TrackChunk_New : MonoBehaviour
                 continue;
             }
 
-            var obj = Instantiate(trackObjectData.prefab, null, true) as GameObject;
+            var obj = Instantiate(trackObjectData.prefab, null, true);
             obj.transform.SetParent(transform, false);
             obj.transform.localPosition = trackObjectData.transformPosition;
             obj.transform.localRotation = trackObjectData.transformRotation;
@@ -244,7 +244,7 @@ public class TrackChunk_New : MonoBehaviour
         kitContainer.transform.SetParent(transform);
         foreach (var kitPrefab in kitPrefabs)
         {
-            GameObject kit = Instantiate(kitPrefab.gameObject, null, true) as GameObject;
+            GameObject kit = Instantiate(kitPrefab.gameObject, null, true);
             kit.transform.SetParent(kitContainer.transform, false);
             kit.SetActive(false);
         }

@@ -65,7 +65,7 @@ public class UI3DBackgrounds : MonoBehaviour {
     private GameObject InitialiseBackgroundModel(string prefabName)
     {
         GameObject prefab = Resources.Load("UI/" + prefabName) as GameObject;
-        GameObject backgroundInstance = (GameObject)Instantiate(prefab);
+        GameObject backgroundInstance = Instantiate(prefab);
         backgroundInstance.transform.SetParent(transform, false);
         return backgroundInstance;
     }

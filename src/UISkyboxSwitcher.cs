@@ -29,7 +29,7 @@ public class UISkyboxSwitcher : MonoBehaviour {
     private static void CreateSkybox(string prefabName)
     {
         GameObject prefab = Resources.Load("UI/" + prefabName) as GameObject;
-        GameObject skyboxInstance = (GameObject)Instantiate(prefab);
+        GameObject skyboxInstance = Instantiate(prefab);
         skyboxInstance.transform.SetParent(instance.transform, false);
     }
 	

@@ -79,8 +79,7 @@ public class CostumeSelect : MonoBehaviour
 			// both sides of the view.
 			for (int i = 0; i < 2; i++)
 			{
-				List<CharacterData> datas = CharacterDatabase.GetCharacterData();
-				foreach (CharacterData data in datas)
+				foreach (CharacterData data in CharacterDatabase.GetCharacterData())
 				{
 					GameObject instance = Instantiate(carouselItemPrefab, null, false);
 					instance.transform.SetParent(background.carousel.transform, false);

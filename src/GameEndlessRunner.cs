@@ -90,8 +90,7 @@ public class GameEndlessRunner : MonoBehaviour
 		Track.timeScale = 0.0f;
 		this.isGameActive = false;
 		
-		FollowCameraController followCamera = GetComponentInChildren<FollowCameraController>();
-		followCamera.player = this.player;
+		GetComponentInChildren<FollowCameraController>().player = this.player;
 
         // This ordering is six entries long and ends back on MrFreeze. The shuffled order fills
         // the same length.
@@ -477,8 +476,7 @@ public class GameEndlessRunner : MonoBehaviour
 
         if (currentBoss != null)
         {
-            BossInterface bossInterface = currentBoss.GetComponent<BossInterface>();
-            bossInterface.OnPause(pause);
+            currentBoss.GetComponent<BossInterface>().OnPause(pause);
         }
 
         foreach (TrackPiece track in track.trackPieces)

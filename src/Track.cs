@@ -320,8 +320,7 @@ public class Track : MonoBehaviour
         // randomly choose chunk kits
         for (int i = 0; i < totalChunkCount; ++i)
         {
-            var trackPiece = CreateTrackPiece();
-            trackPieces.Add(trackPiece);
+            trackPieces.Add(CreateTrackPiece());
         }
 
         // Links kits in both directions; must run before player.movement.Reset and
@@ -538,8 +537,7 @@ public class Track : MonoBehaviour
                 continue;
             }
 
-            var chunk = trackPiece.chunk;
-            foreach (var trackObject in chunk.trackObjects)
+            foreach (var trackObject in trackPiece.chunk.trackObjects)
             {
                 if (trackObject == null)
                 {

@@ -191,7 +191,7 @@ public class GoalDatabase : MonoBehaviour
         {
             // UpgradeMax progress is the batarang upgrade level out of 5. For example, level 3
             // gives 0.6.
-            return (PlayerSaveData.CharacterUpgradeLevel(CharacterUpgradeType.Batarangs) / 5f);
+            return (PlayerSaveData.CharacterUpgradeLevel(CharacterUpgradeType.Batarangs) / (float)PlayerSaveData.MaxUpgradeLevel);
         }
         
         // Progress is read divided by target. For example, 3 of 12 gives 0.25. It is not clamped,
@@ -203,7 +203,7 @@ public class GoalDatabase : MonoBehaviour
     {
         if (targetGoal.type == Type.UpgradeMax)
         {
-            return (PlayerSaveData.CharacterUpgradeLevel(CharacterUpgradeType.Batarangs) / 5f);
+            return (PlayerSaveData.CharacterUpgradeLevel(CharacterUpgradeType.Batarangs) / (float)PlayerSaveData.MaxUpgradeLevel);
         }
         
         return (float)targetGoal.intValueStartOfRound / targetGoal.intValue;

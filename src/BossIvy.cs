@@ -384,16 +384,14 @@ public class BossIvy : MonoBehaviour, BossInterface
         lastAttackPattern = MathUtil.RandomNoRepeat(obstaclePatterns.Count, lastAttackPattern);
         IvyAttackPattern attackPattern = obstaclePatterns[lastAttackPattern];
 
-        int indexToPlay = -1;
+        int lastSeedIndex = -1;
 
         for(int i = 0; i < attackPattern.locations.Count; i++) {
             if(attackPattern.locations[i].obstacle == null) {
                 continue;
             }
             float attackLocationX = laneOffsets[attackPattern.locations[i].laneIndex];
-            // The local variable shadows the field; this one is a world z position, while the
-            // field (this.distanceFromPlayer) is used in the next lines.
-            float distanceFromPlayer = attackPattern.locations[i].distance + transform.position.z;
+            float targetZ = attackPattern.locations[i].distance + transform.position.z;
 
             IvySeedObstacleData data = new IvySeedObstacleData();
             data.lanePosition = attackLocationX;
@@ -401,7 +399,7 @@ public class BossIvy : MonoBehaviour, BossInterface
 
             // Ground Display
             data.targetDisplay = Instantiate(bombTargetPrefab);
-            data.targetDisplay.transform.position = new Vector3(attackLocationX, targetOffsetFromGround, distanceFromPlayer);
+            data.targetDisplay.transform.position = new Vector3(attackLocationX, targetOffsetFromGround, targetZ);
 
             // Seed Display
             data.throwHelper = new BossThrowHelper();
@@ -413,13 +411,13 @@ public class BossIvy : MonoBehaviour, BossInterface
             data.obstaclePrefab = attackPattern.locations[i].obstacle;
             data.hasBeenThrown = false;
             // Records the last added entry; if the pattern has no obstacles it stays -1.
-            indexToPlay = obstacleData.Count;
+            lastSeedIndex = obstacleData.Count;
             obstacleData.Add(data);
         }
 
         // set latest seed to visible
-        if(indexToPlay >= 0) {
-            obstacleData[indexToPlay].throwHelper.gameObject.SetActive(true);
+        if(lastSeedIndex >= 0) {
+            obstacleData[lastSeedIndex].throwHelper.gameObject.SetActive(true);
         }
     }
 
@@ -439,8 +437,8 @@ public class BossIvy : MonoBehaviour, BossInterface
             launchOrigin.x += player.movement.position.x;
             launchTarget.x += player.movement.position.x;
 
-            float elapsedTime = 0f;
-            BossHelpers.InitialiseParabola(launchOrigin, launchTarget, ref data.throwHelper.launchDirectionXZ, ref data.throwHelper.launchSpeed, ref elapsedTime, seedLaunchAngleDegrees, seedFallGravity);
+            float flightTime = 0f;
+            BossHelpers.InitialiseParabola(launchOrigin, launchTarget, ref data.throwHelper.launchDirectionXZ, ref data.throwHelper.launchSpeed, ref flightTime, seedLaunchAngleDegrees, seedFallGravity);
 
             data.throwHelper.launchPosition = launchOrigin;
 
@@ -468,23 +466,23 @@ public class BossIvy : MonoBehaviour, BossInterface
                 // in half the time.
                 data.throwHelper.elapsedTime += (seedLaunchSpeedMultiplier * Track.deltaTime);
 
-                Vector3 tempPos = BossHelpers.SolveParabola(data.throwHelper.launchPosition, data.throwHelper.launchDirectionXZ, data.throwHelper.launchSpeed,
+                Vector3 seedPosition = BossHelpers.SolveParabola(data.throwHelper.launchPosition, data.throwHelper.launchDirectionXZ, data.throwHelper.launchSpeed,
                                                                                     seedLaunchAngleDegrees, seedFallGravity, data.throwHelper.elapsedTime);
 
                 // A seed lands once it falls to the target marker's height,
                 // targetOffsetFromGround.
-                if(tempPos.y <= data.targetDisplay.transform.position.y) {
-                    tempPos.x = data.targetDisplay.transform.position.x;
-                    tempPos.y = 0f;
+                if(seedPosition.y <= data.targetDisplay.transform.position.y) {
+                    seedPosition.x = data.targetDisplay.transform.position.x;
+                    seedPosition.y = 0f;
 
-                    TrackChunk_New chunk = player.endlessRunner.track.CalculateParentChunk(tempPos);
+                    TrackChunk_New chunk = player.endlessRunner.track.CalculateParentChunk(seedPosition);
                     // If no chunk contains the landing point, no obstacle is taken from the pool,
                     // but the target is still destroyed.
                     if(chunk) {
                         TrackObject trackObject = TrackObjectPool.Get(data.obstaclePrefab);
                         chunk.trackObjects.Add(trackObject);
                         trackObject.transform.SetParent(chunk.transform, true);
-                        trackObject.transform.position = tempPos;
+                        trackObject.transform.position = seedPosition;
                         trackObject.OnInitialised(chunk);
                         AudioController.Play("Ivy_Plant_Impact");
                     }
@@ -492,8 +490,8 @@ public class BossIvy : MonoBehaviour, BossInterface
                     DestroyAttackTarget(data);
                 }
                 else {
-                    tempPos.x -= player.movement.position.x;
-                    data.throwHelper.transform.position = tempPos;
+                    seedPosition.x -= player.movement.position.x;
+                    data.throwHelper.transform.position = seedPosition;
                 }
             }
         }

@@ -65,7 +65,7 @@ public class BossJoker : MonoBehaviour, BossInterface
     private bool isPaused;
     private float distanceFromPlayer;
     private bool hasReceivedDeathFallAnimationTrigger;
-    private float fallAcceleration;
+    private float fallSpeed;
 
     // Lane travel.
     private Track track;
@@ -384,8 +384,8 @@ public class BossJoker : MonoBehaviour, BossInterface
         position.x = lanePosition - player.movement.position.x;
 
         // Downward speed grows by fallGravity each second. The height is clamped at 0.
-        fallAcceleration += fallGravity * Track.deltaTime;
-        position.y -= fallAcceleration * Track.deltaTime;
+        fallSpeed += fallGravity * Track.deltaTime;
+        position.y -= fallSpeed * Track.deltaTime;
         position.y = Mathf.Max(0.0f, position.y);
 
         // After falling, the boss scrolls with the track so it passes the player.

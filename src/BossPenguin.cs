@@ -226,8 +226,8 @@ public class BossPenguin : MonoBehaviour, BossInterface
         this.totalTimeAlive += Track.deltaTime;
         // Position is relative to the player's lateral offset, which keeps the boss in its lane
         // while the player moves sideways.
-        float xATOffset = this.lanePosition - this.player.movement.position.x;
-        this.transform.position = new Vector3(xATOffset, 0f, this.offsetFromPlayer);
+        float xOffset = this.lanePosition - this.player.movement.position.x;
+        this.transform.position = new Vector3(xOffset, 0f, this.offsetFromPlayer);
     }
 
     private void UpdatePositionDead()
@@ -266,9 +266,9 @@ public class BossPenguin : MonoBehaviour, BossInterface
             // lanes at random.
             if (minionCount == 0 || minionCount == this.minions.Length)
             {
-                int leftLane = this.currentLaneIndex == 0 ? 1 : (this.currentLaneIndex == 1 ? 2 : 0);
-                int rightLane = this.currentLaneIndex == 0 ? 2 : (this.currentLaneIndex == 1 ? 0 : 1);
-                newLane = Random.value < 0.5f ? leftLane : rightLane;
+                int nextLane = this.currentLaneIndex == 0 ? 1 : (this.currentLaneIndex == 1 ? 2 : 0);
+                int laneAfterNext = this.currentLaneIndex == 0 ? 2 : (this.currentLaneIndex == 1 ? 0 : 1);
+                newLane = Random.value < 0.5f ? nextLane : laneAfterNext;
             }
             else if (minionCount == 1)
             {
@@ -293,21 +293,21 @@ public class BossPenguin : MonoBehaviour, BossInterface
                 {
                     if (this.minions[i] == null)
                     {
-                        int refLane = (i + 1) % this.minions.Length;
-                        int freeLane = (i + 2) % this.minions.Length;
+                        int firstMinionLane = (i + 1) % this.minions.Length;
+                        int secondMinionLane = (i + 2) % this.minions.Length;
                         if (this.currentLaneIndex == i)
                         {
-                            newLane = Random.value < 0.5f ? refLane : freeLane;
+                            newLane = Random.value < 0.5f ? firstMinionLane : secondMinionLane;
                         }
                     
-                        if (this.currentLaneIndex == refLane)
+                        if (this.currentLaneIndex == firstMinionLane)
                         {
-                            newLane = freeLane;
+                            newLane = secondMinionLane;
                         }
 
-                        if (this.currentLaneIndex == freeLane)
+                        if (this.currentLaneIndex == secondMinionLane)
                         {
-                            newLane = refLane;
+                            newLane = firstMinionLane;
                         }
                     }
                 }
@@ -464,15 +464,15 @@ public class BossPenguin : MonoBehaviour, BossInterface
                 // if that passes the end of the current kit, the object is registered on the next
                 // kit.
                 float finalKitDistance = this.player.kitDistance + Mathf.Abs(this.throwOffsetFromPlayer);
-                TrackKit fakeKit = this.player.currentKit;
+                TrackKit landingKit = this.player.currentKit;
                 if (finalKitDistance >= this.player.currentKit.length)
                 {
-                    fakeKit = this.player.currentKit.nextKit;
+                    landingKit = this.player.currentKit.nextKit;
                 }
 
-                fakeKit.chunk.trackObjects.Add(throwHelper.trackObject);
-                throwHelper.trackObject.OnInitialised(fakeKit.chunk);
-                throwHelper.trackObject.transform.SetParent(fakeKit.chunk.transform, true);
+                landingKit.chunk.trackObjects.Add(throwHelper.trackObject);
+                throwHelper.trackObject.OnInitialised(landingKit.chunk);
+                throwHelper.trackObject.transform.SetParent(landingKit.chunk.transform, true);
                 // The position is set after reparenting with worldPositionStays, so the object
                 // keeps the landing point worked out above.
                 throwHelper.transform.position = trackSpacePosition;

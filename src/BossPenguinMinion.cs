@@ -84,7 +84,7 @@ public class BossPenguinMinion : OnTrackPlatform
         }
 
         this.stateTimer += Track.deltaTime;
-        float xOffset = this.offsetFromPlayer;
+        float currentOffset = this.offsetFromPlayer;
         // Distance ahead of the player in kit units; the minion sweeps from offsetFromPlayer to
         // -0.05, and since Mathf.Abs is applied this runs from 8 units ahead down to just ahead.
         float attackOffset = -0.05f;
@@ -92,21 +92,21 @@ public class BossPenguinMinion : OnTrackPlatform
         switch (this.currentState)
         {
             case State.Advance:
-                xOffset = Mathf.Lerp(this.offsetFromPlayer, attackOffset, Mathf.Clamp01(this.stateTimer / this.advanceTime));
+                currentOffset = Mathf.Lerp(this.offsetFromPlayer, attackOffset, Mathf.Clamp01(this.stateTimer / this.advanceTime));
                 if (this.stateTimer >= this.advanceTime)
                 {
                     this.SetState(State.Attack);
                 }
                 break;
             case State.Attack:
-                xOffset = attackOffset;
+                currentOffset = attackOffset;
                 if (this.stateTimer >= this.attackTime)
                 {
                     this.SetState(State.Retreat);
                 }
                 break;
             case State.Retreat:
-                xOffset = Mathf.Lerp(attackOffset, this.offsetFromPlayer, Mathf.Clamp01(this.stateTimer / this.retreatTime));
+                currentOffset = Mathf.Lerp(attackOffset, this.offsetFromPlayer, Mathf.Clamp01(this.stateTimer / this.retreatTime));
                 if (this.stateTimer >= this.retreatTime)
                 {
                     this.SetState(State.Idle);
@@ -122,7 +122,7 @@ public class BossPenguinMinion : OnTrackPlatform
                 return;
         }
         
-        float totalKitDistance = this.boss.player.kitDistance + Mathf.Abs(xOffset);
+        float totalKitDistance = this.boss.player.kitDistance + Mathf.Abs(currentOffset);
         TrackKit correctKit = this.boss.player.currentKit;
         // Subtracts one kit length when the distance overflows, so the next kit gets a local
         // distance; this assumes the offset is never longer than one kit.

@@ -29,18 +29,18 @@ public class ChunkLists_New : MonoBehaviour
         // read the whole file
         string[] lines = databaseCSV.text.Split('\n');
 
-        foreach (string text in lines)
+        foreach (string line in lines)
         {
             // remove any whitespace at the start and end
-            string trimmedText = text.Trim();
+            string trimmedLine = line.Trim();
 
             // don't process if empty string, or have a comment '#'
-            if (string.IsNullOrEmpty(trimmedText) || trimmedText[0] == '#')
+            if (string.IsNullOrEmpty(trimmedLine) || trimmedLine[0] == '#')
             {
                 continue;
             }
 
-            string[] rowData = trimmedText.Split(',');
+            string[] rowData = trimmedLine.Split(',');
 
             // clean all the strings
             for (int i = 0; i < rowData.Length; i++)

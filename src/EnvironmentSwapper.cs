@@ -95,10 +95,10 @@ public class EnvironmentSwapper : MonoBehaviour
 
     private static GameObject Find(GameObject prefab, TrackArea area, Dictionary<GameObject, GameObject[]> mappings)
     {
-        GameObject[] arr;
+        GameObject[] areaObjects;
         // Unmapped prefabs fall back to themselves, so callers always get a usable prefab.
-        if (mappings.TryGetValue(prefab, out arr))
-            return arr[(int)area];
+        if (mappings.TryGetValue(prefab, out areaObjects))
+            return areaObjects[(int)area];
 
         Debug.Log("[EnvironmentSwapper] could not find mappings for: " + prefab.name);
         return prefab;
@@ -136,10 +136,10 @@ public class EnvironmentSwapper : MonoBehaviour
                 // Every area defaults to the key itself, so missing or unresolved columns keep the
                 // original object. For example, "crate,,crate_b" maps area 0 to crate and area 1
                 // to crate_b.
-                GameObject[] value = new GameObject[areaCount];
+                GameObject[] areaObjects = new GameObject[areaCount];
                 for(int i = 0; i < areaCount; i++)
                 {
-                    value[i] = key;
+                    areaObjects[i] = key;
                 }
 
                 // Extra columns beyond the number of areas are ignored.
@@ -147,10 +147,10 @@ public class EnvironmentSwapper : MonoBehaviour
                 {
                     GameObject resource = FindResource(parts[i], trackObjects);
                     if (resource)
-                        value[j] = resource;
+                        areaObjects[j] = resource;
                 }
 
-                mappings.Add(key, value);
+                mappings.Add(key, areaObjects);
             }
             else
             {

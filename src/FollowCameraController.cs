@@ -65,9 +65,9 @@ public class FollowCameraController : CameraController
 
         // With moveWithPlayerPercent 0.25, the camera moves only 25% of the player's sideways
         // offset.
-        float xOffset = (1 - moveWithPlayerPercent);
+        float notFollowedFraction = (1 - moveWithPlayerPercent);
         float side = currentProfile.side;
-        side -= player.movement.position.x * xOffset;
+        side -= player.movement.position.x * notFollowedFraction;
 
         // Ground height falls with simulated gravity and is clamped back up to the floor, so drops
         // are followed smoothly while rises snap at once.

@@ -399,25 +399,26 @@ public class GameEndlessRunner : MonoBehaviour
         else
         {
             int numBosses = Enum.GetValues(typeof(BossDatabase.Type)).Length;
-            int[] list1 = Permutations.GenerateRandom(numBosses);
-            int[] list2 = Permutations.GenerateRandom(numBosses);
+            int[] firstShuffle = Permutations.GenerateRandom(numBosses);
+            int[] secondShuffle = Permutations.GenerateRandom(numBosses);
 
             // A second shuffle is redrawn until its first boss differs from the last of the first
             // shuffle, so no boss repeats across the seam.
-            while ( list2[0] == list1[list1.Length - 1] )
+            while ( secondShuffle[0] == firstShuffle[firstShuffle.Length - 1] )
             {
-                list2 = Permutations.GenerateRandom(numBosses);
+                secondShuffle = Permutations.GenerateRandom(numBosses);
             }
 
             // The two shuffles are laid end to end and truncated to the ordering length. For
-            // example, with 5 types and length 6, this gives list1[0..4] then list2[0].
+            // example, with 5 types and length 6, this gives firstShuffle[0..4] then
+            // secondShuffle[0].
             for(int i = 0, j = numBosses; i < numBosses; i++, j++)
             {
                 if(i < currentBossOrdering.Length)
-                    currentBossOrdering[i]      = (BossDatabase.Type)list1[i];
+                    currentBossOrdering[i]      = (BossDatabase.Type)firstShuffle[i];
                 
                 if(j < currentBossOrdering.Length)
-                    currentBossOrdering[j]      = (BossDatabase.Type)list2[i];
+                    currentBossOrdering[j]      = (BossDatabase.Type)secondShuffle[i];
             }
         }
 
@@ -479,13 +480,13 @@ public class GameEndlessRunner : MonoBehaviour
             currentBoss.GetComponent<BossInterface>().OnPause(pause);
         }
 
-        foreach (TrackPiece track in track.trackPieces)
+        foreach (TrackPiece piece in track.trackPieces)
         {
-            foreach (TrackObject object3D in track.chunk.trackObjects)
+            foreach (TrackObject trackObject in piece.chunk.trackObjects)
             {
-                if (object3D != null)
+                if (trackObject != null)
                 {
-                    object3D.OnPause(pause);
+                    trackObject.OnPause(pause);
                 }
             }
         }

@@ -118,9 +118,9 @@ public class GoalDatabase : MonoBehaviour
         BeginRound();
         
         { // set up goal display
-            GameObject obj = Instantiate(goalDisplayPrefab);
-            obj.transform.SetParent(this.goalDisplayHolder.transform, false);
-            goalDisplay = obj.GetComponent<HUDGoalDisplay>();
+            GameObject goalDisplayObject = Instantiate(goalDisplayPrefab);
+            goalDisplayObject.transform.SetParent(this.goalDisplayHolder.transform, false);
+            goalDisplay = goalDisplayObject.GetComponent<HUDGoalDisplay>();
         }
     }
     

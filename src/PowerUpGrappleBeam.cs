@@ -296,10 +296,8 @@ public class PowerUpGrappleBeam : PowerUp
 
                         // Record duration taken to complete the swing (at speed modified by the track, and additional factor)
                         float speedAlongTrack = player.endlessRunner.track.CurrentDifficultySpeed();
-                        // This local variable hides the speedMultiplier field, which is why the
-                        // next assignment uses this.
-                        float speedMultiplier = speedAlongTrack * swingSpeed;
-                        swingDuration = Mathf.Abs(swingEndZPosition) / speedMultiplier;
+                        float slowedDownTrackSpeed = speedAlongTrack * swingSpeed;
+                        swingDuration = Mathf.Abs(swingEndZPosition) / slowedDownTrackSpeed;
                         this.speedMultiplier = swingSpeed;
 
 						// Camera zoom

@@ -24,7 +24,7 @@ public class PowerUpShield : PowerUp
 		shieldPFXInstance.transform.SetParent(transform, false);
 		shieldPFXInstance.SetActive(false);
 
-        // Timer node has RuntimeControlParticleEmitter
+        // Timer node has a ParticleSystem
         shieldEndingNode = UnityUtil.FindChild(shieldPFXInstance.transform, "PFX_Shield_Timer");
 
         isActive = false;

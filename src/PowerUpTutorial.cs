@@ -113,7 +113,7 @@ public class PowerUpTutorial : PowerUp
 		//	1		1				1				0
 		//	1		1				1				1
 
-		bool pauseWormsTemporarily = true;
+		bool pauseObjectsTemporarily = true;
 
 		//--------------------------------------------------------------------
 
@@ -207,14 +207,14 @@ public class PowerUpTutorial : PowerUp
 
 			default:
 			{
-				pauseWormsTemporarily = false;
+				pauseObjectsTemporarily = false;
 			}
 			break;
 		}
 
 		//--------------------------------------------------------------------
 
-		if (pauseWormsTemporarily)
+		if (pauseObjectsTemporarily)
 		{
 			// The world objects are paused while the player keeps moving, and each prompt's
 			// accepted input unpauses them.

@@ -544,11 +544,11 @@ public class Track : MonoBehaviour
                     continue;
                 }
 
-                var onSolidObject = trackObject as OnTrackPlatform;
-                if (onSolidObject != null)
+                var platform = trackObject as OnTrackPlatform;
+                if (platform != null)
                 {
                     // take the highest offset change
-                    groundAdjustment = Mathf.Max(groundAdjustment, onSolidObject.CalculateHeightOffset(lane, distance));
+                    groundAdjustment = Mathf.Max(groundAdjustment, platform.CalculateHeightOffset(lane, distance));
                 }
             }
 
@@ -566,11 +566,11 @@ public class Track : MonoBehaviour
         for (int i = 0; i < trackPieces.Count; ++i)
         {
             var chunk = trackPieces[i].chunk;
-            var startTransform = chunk.kitInstance.GetEndTransform(TrackLane.Middle);
+            var endTransform = chunk.kitInstance.GetEndTransform(TrackLane.Middle);
 
             // A chunk matches when z lies between its kit's middle end z and its own origin z,
             // which assumes the track runs toward negative z.
-            if (worldPosition.z >= startTransform.transform.position.z
+            if (worldPosition.z >= endTransform.transform.position.z
                 && worldPosition.z < chunk.transform.position.z)
             {
                 return chunk;

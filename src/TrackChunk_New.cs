@@ -214,13 +214,13 @@ public class TrackChunk_New : MonoBehaviour
                 continue;
             }
 
-            var obj = Instantiate(trackObjectData.prefab, null, true);
-            obj.transform.SetParent(transform, false);
-            obj.transform.localPosition = trackObjectData.transformPosition;
-            obj.transform.localRotation = trackObjectData.transformRotation;
-            obj.transform.localScale = trackObjectData.transformScale;
+            var objectInstance = Instantiate(trackObjectData.prefab, null, true);
+            objectInstance.transform.SetParent(transform, false);
+            objectInstance.transform.localPosition = trackObjectData.transformPosition;
+            objectInstance.transform.localRotation = trackObjectData.transformRotation;
+            objectInstance.transform.localScale = trackObjectData.transformScale;
 
-            var trackObject = obj.GetComponent<TrackObject>();
+            var trackObject = objectInstance.GetComponent<TrackObject>();
             if (trackObject)
             {
                 trackObject.OnCreation(trackObjectData.prefab);

@@ -401,7 +401,7 @@ public class CostumeSelect : MonoBehaviour
 	public void UpdateCarouselItemSwing()
 	{
 		// Verlet update
-		Vector2 store = verletMovingPosition;
+		Vector2 positionBeforeStep = verletMovingPosition;
 		// Verlet step: velocity is implied by the previous position, and gravity is scaled by the
 		// frame time squared.
 		Vector2 force = Vector2.down * swingGravity * Time.deltaTime * Time.deltaTime;
@@ -423,7 +423,7 @@ public class CostumeSelect : MonoBehaviour
 		}
 
 		// Restore
-		verletMovingPositionPrev = store;
+		verletMovingPositionPrev = positionBeforeStep;
 
 		// The 180 yaw turns the items to face the camera while the swing angle tilts them around
 		// z.

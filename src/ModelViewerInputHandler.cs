@@ -79,7 +79,7 @@ public class ModelViewerInputHandler : MonoBehaviour
     /// touchesTracked is set to 2 somewhere else.
     /// </summary>
     Vector2[] initialTouchPosition = new Vector2[2];
-    int[] touchIndices = new int[] { -1, -1 };
+    int[] trackedFingerIds = new int[] { -1, -1 };
     int touchesTracked = 0;
 
     Vector3 initialMousePosition;
@@ -204,7 +204,7 @@ public class ModelViewerInputHandler : MonoBehaviour
                     if (touchesTracked == 0)
                     {
                         initialTouchPosition[0] = touch.position;
-                        touchIndices[0] = touch.fingerId;
+                        trackedFingerIds[0] = touch.fingerId;
                         touchesTracked = 1;
 
                         startPhi = currentPhi;
@@ -219,7 +219,7 @@ public class ModelViewerInputHandler : MonoBehaviour
 
         if(touchesTracked == 1)
         {
-            Touch firstTouch = GetTouchByFingerId(touchIndices[0]);
+            Touch firstTouch = GetTouchByFingerId(trackedFingerIds[0]);
             if (firstTouch.phase == TouchPhase.Moved)
             {
                 Vector2 delta = firstTouch.position - initialTouchPosition[0];
@@ -237,8 +237,8 @@ public class ModelViewerInputHandler : MonoBehaviour
         }
         else if(touchesTracked == 2)
         {
-            Touch firstTouch = GetTouchByFingerId(touchIndices[0]);
-            Touch secondTouch = GetTouchByFingerId(touchIndices[1]);
+            Touch firstTouch = GetTouchByFingerId(trackedFingerIds[0]);
+            Touch secondTouch = GetTouchByFingerId(trackedFingerIds[1]);
             if (firstTouch.phase == TouchPhase.Ended || firstTouch.phase == TouchPhase.Canceled ||
                 secondTouch.phase == TouchPhase.Ended || secondTouch.phase == TouchPhase.Canceled)
             {

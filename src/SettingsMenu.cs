@@ -63,12 +63,12 @@ public class SettingsMenu : MonoBehaviour {
     {
         // Switching language needs a LocNotifier on this object; without one the button does
         // nothing.
-        LocNotifier localizedText = GetComponent<LocNotifier>();
+        LocNotifier locNotifier = GetComponent<LocNotifier>();
 
-        if (localizedText != null)
+        if (locNotifier != null)
         {
-            localizedText.ChangeToNextLanguage();
-            localizedText.RefreshAllLocalizedText();
+            locNotifier.ChangeToNextLanguage();
+            locNotifier.RefreshAllLocalizedText();
             if (languageButtonText != null)
             {
                 languageButtonText.text = LocManager.CurrentLanguageName();

@@ -233,8 +233,8 @@ public class ToyViewer : MonoBehaviour {
 		if (item != null && item != currentCarouselItem) {
 			UnityUtil.DestroyAllChildren(boxHolder);
 
-			GameObject boxPrefab = Instantiate(item.boxPrefab);
-			boxPrefab.transform.SetParent(boxHolder.transform, false);
+			GameObject boxInstance = Instantiate(item.boxPrefab);
+			boxInstance.transform.SetParent(boxHolder.transform, false);
 
 			boxName.text = LocManager.Translate(item.displayName, LocManager.Category.Game);
 			boxUniverse.text = LocManager.Translate(item.displayUniverse, LocManager.Category.Game);
